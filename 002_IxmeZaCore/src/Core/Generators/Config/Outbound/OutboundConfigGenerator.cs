@@ -1,0 +1,46 @@
+using IxmeZa.Core.Enums;
+using IxmeZa.Core.Generators.Config.Abstractions;
+using IxmeZa.Core.Generators.Config.Outbound.Protocol.Factory;
+using IxmeZa.Core.Models.Config.Outbound;
+
+namespace IxmeZa.Core.Generators.Config.Outbound
+{
+    public class OutboundConfigGenerator(Uri outboundUri) : IOutboundConfigGenerator
+    {
+        private readonly Uri _outboundUri = outboundUri ?? throw new ArgumentNullException(nameof(outboundUri));
+
+        public List<OutboundConfig> Generate()
+        {
+            var protocolFormat = new OutboundProtocolConfigFactory().CreateProtocolFormatter(_outboundUri);
+            return
+            [
+                new OutboundConfig()
+                {
+                    Tag = "proxy",
+                    Protocol = protocolFormat.ResolveProtocol().ToString().ToLower(), 
+                    Settings = protocolFormat.ResolveOutboundConfigSetting(),
+                    StreamSettings = protocolFormat.ResolveStreamSetting(),
+                    Mux = protocolFormat.ResolveMuxConfig()
+                },
+                new OutboundConfig()
+                {
+                    Tag = "direct",
+                    Protocol = OutboundProtocolEnum.Freedom.ToString().ToLower(),
+                    Settings = new FreedomOutboundConfigSetting()
+                },
+                new OutboundConfig()
+                {
+                    Tag = "block",
+                    Protocol = OutboundProtocolEnum.Blackhole.ToString().ToLower(),
+                    Settings = new BlackholeOutboundConfigSetting()
+                    {
+                        Response = new ResponseConfig()
+                        {
+                            Type = "http"
+                        }
+                    }
+                }
+            ];
+        }
+    }
+}

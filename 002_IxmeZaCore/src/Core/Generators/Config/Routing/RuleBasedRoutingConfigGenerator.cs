@@ -1,0 +1,48 @@
+using IxmeZa.Core.Generators.Config.Abstractions;
+using IxmeZa.Core.Models.Config.Routing;
+
+namespace IxmeZa.Core.Generators.Config.Routing
+{
+    public class RuleBasedRoutingConfigGenerator : IRoutingConfigGenerator
+    {
+        public RoutingConfig Generate()
+        {
+            return new RoutingConfig
+            {
+                Rules =
+                [
+                    new() {
+                        Network = "tcp,udp",
+                        OutboundTag = "direct",
+                        Ips = ["geoip:cn"],
+                    },
+
+                    new() {
+                        Network = "tcp,udp",
+                        OutboundTag = "direct",
+                        Ips = ["geoip:private"],
+                    },
+
+                    new() {
+                        Network = "tcp,udp",
+                        OutboundTag = "direct",
+                        Domains = ["geosite:cn"],
+                    },
+
+                    new() {
+                        Network = "tcp,udp",
+                        OutboundTag = "direct",
+                        Domains = ["geosite:private"],
+                    },
+
+                    new() {
+                        Type = "field",
+                        Network = "tcp,udp",
+                        OutboundTag = "block",
+                        Domains = ["geosite:category-ads-all"],
+                    }
+                ],
+            };
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using System.Text.RegularExpressions;
+using IxmeZa.Core.Constants;
+using IxmeZa.Core.Generators.Config.Abstractions;
+using IxmeZa.Core.Managers;
+using IxmeZa.Core.Models.Config.Routing;
+
+namespace IxmeZa.Core.Generators.Config.Routing
+{
+    public class SingBoxRuleBasedRoutingConfigGenerator(IStateManager stateManager) : ISingBoxRoutingConfigGenerator
+    {
+        private readonly IStateManager _stateManager = stateManager ?? throw new ArgumentNullException(nameof(stateManager));
+
+        public SingBoxRoutingConfig Generate()
+        {
+            var zalvaviaPath = CoreConstants.Folder.GetZalvaviaBinaryPath();
+            var baseIps = _stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production
+                ? _stateManager.SettingState.ProductionBaseurls
+                : _stateManager.SettingState.StagingBaseurls;
+
+            var ips = Regex.Matches(baseIps, @"https?:\/\/([\d\.]+):\d+")
+                .Cast<Match>()
+                .Select(m => m.Groups[1].Value)
+                .Distinct()
+                .OrderBy(ip => ip)
+                .ToList();
+
+            var routingPort = 11830;
+            var tag = $"proxy{routingPort}";
+            var singBoxRoutingConfig = new SingBoxRoutingConfig
+            {
+                Auto_detect_interface = true,
+
+                RuleSets =
+                [
+                    new ()
+                    {
+                        Tag = "geosite-category-ads-all",
+                        Type = "local",
+                        Format = "binary",
+                        Path = Path.Combine(
+                            zalvaviaPath, "geosite-category-ads-all.srs"
+                        ),
+                    },
+                    new ()
+                    {
+                        Tag = "geosite-cn",
+                        Type = "local",
+                        Format = "binary",
+                        Path = Path.Combine(
+                            zalvaviaPath, "geosite-cn.srs"
+                        ),
+                    },
+                    new ()
+                    {
+                        Tag = "geoip-cn",
+                        Type = "local",
+                        Format = "binary",
+                        Path = Path.Combine(
+                            zalvaviaPath, "geoip-cn.srs"
+                        ),
+                    },
+                    new ()
+                    {
+                        Tag = "geoip-private",
+                        Type = "local",
+                        Format = "binary",
+                        Path = Path.Combine(
+                            zalvaviaPath, "geoip-private.srs"
+                        ),
+                    },
+                    new ()
+                    {
+                        Tag = "geosite-private",
+                        Type = "local",
+                        Format = "binary",
+                        Path = Path.Combine(
+                            zalvaviaPath, "geosite-private.srs"
+                        ),
+                    },
+                    new ()
+                    {
+                        Tag = "geosite-google",
+                        Type = "local",
+                        Format = "binary",
+                        Path = Path.Combine(
+                            zalvaviaPath, "geosite-google.srs"
+                        ),
+                    },
+                 ]
+            };
+
+            singBoxRoutingConfig.Rules =
+            [
+                    new() {
+                        OutBound = "dns_out",
+                        Protocols = ["dns"],
+                    },
+
+                    new() {
+                        OutBound = "dns_out",
+                        Port = [53],
+                    },
+
+                    new()
+                    {
+                        OutBound = "block",
+                        Rule_set = ["geosite-category-ads-all"],
+                    },
+
+                    new() 
+                    {
+                        OutBound = tag,
+                        Rule_set = ["geosite-google"]
+                    },
+
+                    new() 
+                    {
+                        OutBound = "direct",
+                        Rule_set = ["geoip-private"],
+                    },
+
+                    new ()
+                    {
+                        OutBound = "direct",
+                        Rule_set = ["geosite-private"],
+                    },
+
+                    new()
+                    {
+                        OutBound = "direct",
+                        Rule_set = ["geosite-cn"],
+                    },
+
+                    new()
+                    {
+                        OutBound = "direct",
+                        Rule_set = ["geoip-cn"],
+                    },
+
+                    new() 
+                    {
+                        OutBound = "direct",
+                        Process_Name = ["xray", CoreConstants.ExternalApp.ProxyConnectorExe]
+                    },
+
+                    new()
+                    {
+                        OutBound = "direct",
+                        Ip_cidr = ips
+                    }
+             ];
+
+            return singBoxRoutingConfig;
+        }
+    }
+}

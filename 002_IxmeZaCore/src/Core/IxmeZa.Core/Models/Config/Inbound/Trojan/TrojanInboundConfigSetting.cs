@@ -1,0 +1,13 @@
+using IxmeZa.Core.Models.Config.Inbound.Abstractions;
+using System.Text.Json.Serialization;
+
+namespace IxmeZa.Core.Models.Config.Inbound.Trojan;
+
+public class TrojanInboundConfigSetting : InboundConfigSetting
+{
+    [JsonPropertyName("clients")]
+    public List<TrojanInboundClientConfig> Clients { get; set; } = [];
+
+    [JsonPropertyName("fallbacks")]
+    public List<FallbackConfig> Fallbacks { get; set; } = [];
+}

@@ -1,0 +1,14 @@
+using IxmeZa.Core.Attributes;
+
+namespace IxmeZa.Core.Enums
+{
+    public enum AlertTypeEnum
+    {
+        None,
+        [TranslationKey("TunDetectedFailed")]
+        TunDetectedFailed,
+
+        [TranslationKey("SystemTimeDiff")]
+        SystemTimeDiff
+    }
+}

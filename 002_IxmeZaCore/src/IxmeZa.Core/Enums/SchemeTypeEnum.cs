@@ -1,0 +1,11 @@
+namespace IxmeZa.Core.Enums
+{
+    public enum SchemeTypeEnum
+    {
+        Shadowsocks,
+        Trojan,
+        Vless,
+        Https,
+        Http
+    }
+}

@@ -1,0 +1,20 @@
+using System.Reflection;
+using IxmeZa.Core.Attributes;
+
+namespace IxmeZa.Core.Extensions
+{
+    public static class EnumExtensions
+    {
+        /// <summary>
+        /// Enums method to resolve a key in the enum with the translation key attribute.
+        /// </summary>
+        /// <param name="value">the enum</param>
+        /// <returns>Matched attribute or null</returns>
+        public static string GetTranslationKey(this System.Enum value)
+        {
+            var fi = value.GetType().GetMember(value.ToString()).FirstOrDefault();
+            var attribute = fi?.GetCustomAttribute(typeof(TranslationKeyAttribute), false) as TranslationKeyAttribute;
+            return attribute?.Key;
+        }
+    }
+}
