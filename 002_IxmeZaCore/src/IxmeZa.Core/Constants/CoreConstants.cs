@@ -67,7 +67,7 @@ namespace IxmeZa.Core.Constants
             public string Name { get; set; }
             public string Url { get; set; }
 
-            public string GetFilePath() => $"{Folder.GetZalvaviaBinaryPath()}\\{Name}";
+            public string GetFilePath() => Path.Combine(Folder.GetZalvaviaBinaryPath(), Name);
         }
 
         public static class ExternalApp
@@ -124,7 +124,7 @@ namespace IxmeZa.Core.Constants
             {
                 var appFolder = (Assembly.GetEntryAssembly()?.GetName().Name ?? string.Empty).Split(".")[0].Replace("Lite", "") + " Lite";
                 var roamingPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                return Directory.CreateDirectory($"{roamingPath}\\{appFolder}\\{folder}").FullName;
+                return Directory.CreateDirectory(Path.Combine(roamingPath, appFolder, folder)).FullName;
             }
         }
 

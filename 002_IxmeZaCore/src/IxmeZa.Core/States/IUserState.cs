@@ -7,7 +7,7 @@ namespace IxmeZa.Core.States
     public interface IUserState
     {
         public User User { get; }
-        public SubscriptionInfo? SubscriptionInfo { get; }
+        public SubscriptionInfo? SubscriptionInfo { get; set; }
 
         void SetUser(User user);
 

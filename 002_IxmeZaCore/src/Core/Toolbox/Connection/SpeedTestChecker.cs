@@ -18,7 +18,7 @@ namespace IxmeZa.Core.Toolbox.Connection
             const int bufferSize = 1024;
             byte[] buffer = new byte[bufferSize];
             var receivedBytes = 0;
-            Log.Debug("Speedtest started");
+            Serilog.Log.Debug("Speedtest started");
             Stopwatch sw = new();
             sw.Start();
 
@@ -35,7 +35,7 @@ namespace IxmeZa.Core.Toolbox.Connection
             }
 
             sw.Stop();
-            Log.Debug("Speedtest ended");
+            Serilog.Log.Debug("Speedtest ended");
             var elapsedTime = (decimal)sw.ElapsedMilliseconds / 1000;
             var mbps = Round(((decimal)receivedBytes / 1024) / 1000 / elapsedTime / 8.00M, 2);
             return mbps;

@@ -25,3 +25,24 @@ public class SingBoxDnsConfig
     [JsonPropertyName("tag")]
     public string Tag { get; set; }
 }
+
+public class DnsRule
+{
+    [JsonPropertyName("domain")]
+    public string Domain { get; set; }
+
+    [JsonPropertyName("server")]
+    public string Server { get; set; }
+}
+
+public class DnsServer
+{
+    [JsonPropertyName("tag")]
+    public string Tag { get; set; }
+
+    [JsonPropertyName("address")]
+    public string Address { get; set; }
+
+    [JsonPropertyName("detour")]
+    public string Detour { get; set; }
+}

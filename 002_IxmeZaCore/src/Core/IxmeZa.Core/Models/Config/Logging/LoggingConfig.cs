@@ -19,3 +19,9 @@ public class LoggingConfig
     [JsonPropertyName("maskAddress")]
     public string MaskAddress { get; set; }
 }
+
+public class SingBoxLoggingConfig
+{
+    [JsonPropertyName("level")]
+    public string Level { get; set; }
+}

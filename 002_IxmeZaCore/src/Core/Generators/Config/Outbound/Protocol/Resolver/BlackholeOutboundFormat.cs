@@ -1,6 +1,7 @@
 using IxmeZa.Core.Enums;
 using IxmeZa.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
 using IxmeZa.Core.Models.Config.Outbound;
+using IxmeZa.Core.Models.Config.Transport;
 
 namespace IxmeZa.Core.Generators.Config.Outbound.Protocol.Resolver
 {
@@ -21,5 +22,7 @@ namespace IxmeZa.Core.Generators.Config.Outbound.Protocol.Resolver
                 }
             };
         }
+
+        public override StreamConfigSetting ResolveStreamSetting() => null;
     }
 }

@@ -11,3 +11,18 @@ public class ShadowsocksInboundConfigSetting : InboundConfigSetting
     [JsonPropertyName("network")]
     public string Network { get; set; } = "tcp";
 }
+
+public class ShadowsocksInboundClientConfig
+{
+    [JsonPropertyName("method")]
+    public string Method { get; set; }
+
+    [JsonPropertyName("password")]
+    public required string Password { get; set; }
+
+    [JsonPropertyName("email")]
+    public string Email { get; set; }
+
+    [JsonPropertyName("level")]
+    public int? Level { get; set; }
+}

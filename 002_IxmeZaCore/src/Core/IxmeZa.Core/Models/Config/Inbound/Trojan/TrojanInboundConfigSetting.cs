@@ -11,3 +11,15 @@ public class TrojanInboundConfigSetting : InboundConfigSetting
     [JsonPropertyName("fallbacks")]
     public List<FallbackConfig> Fallbacks { get; set; } = [];
 }
+
+public class TrojanInboundClientConfig
+{
+    [JsonPropertyName("password")]
+    public required string Password { get; set; }
+
+    [JsonPropertyName("email")]
+    public string Email { get; set; }
+
+    [JsonPropertyName("level")]
+    public int? Level { get; set; }
+}

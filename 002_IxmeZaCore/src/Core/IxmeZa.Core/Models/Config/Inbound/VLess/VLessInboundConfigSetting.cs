@@ -14,3 +14,18 @@ public class VLessInboundConfigSetting : InboundConfigSetting
     [JsonPropertyName("fallbacks")]
     public List<FallbackConfig> Fallbacks { get; set; } = [];
 }
+
+public class VLessInboundClientConfig
+{
+    [JsonPropertyName("id")]
+    public required string Id { get; set; }
+
+    [JsonPropertyName("flow")]
+    public string Flow { get; set; }
+
+    [JsonPropertyName("email")]
+    public string Email { get; set; }
+
+    [JsonPropertyName("level")]
+    public int? Level { get; set; }
+}

@@ -14,3 +14,15 @@ public class VMessInboundConfigSetting : InboundConfigSetting
     [JsonPropertyName("clients")]
     public List<VMessInboundClientConfig> Clients { get; set; } = [];
 }
+
+public class VMessInboundClientConfig
+{
+    [JsonPropertyName("id")]
+    public required string Id { get; set; }
+
+    [JsonPropertyName("email")]
+    public string Email { get; set; }
+
+    [JsonPropertyName("level")]
+    public int? Level { get; set; }
+}

@@ -19,3 +19,15 @@ public class VLessOutboundServerConfig
     [JsonPropertyName("users")]
     public required List<VLessOutboundUserConfig> Users { get; set; } = [];
 }
+
+public class VLessOutboundUserConfig
+{
+    [JsonPropertyName("id")]
+    public required string Id { get; set; }
+
+    [JsonPropertyName("flow")]
+    public string Flow { get; set; }
+
+    [JsonPropertyName("encryption")]
+    public string Encryption { get; set; } = "none";
+}
