@@ -1,9 +1,11 @@
 using System.Runtime.CompilerServices;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace IxmeZa.Tests;
 
 /// <summary>
-///     Keeps gui.db, the config folder and the binary folders of every test in a temporary home.
+///     Keeps gui.db, the config folder of every test in a temporary home.
 /// </summary>
 internal static class TestHome
 {
@@ -14,5 +16,7 @@ internal static class TestHome
     {
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path);
         Environment.SetEnvironmentVariable("HOME", Path);
+        // bin/Zalvavia (the proxy-core stand-in) lies beside the tests
+        Directory.SetCurrentDirectory(AppContext.BaseDirectory);
     }
 }

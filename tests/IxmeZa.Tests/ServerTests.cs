@@ -1,0 +1,101 @@
+using System.Net;
+using System.Text.Json.Nodes;
+using IxmeZa.Core.Enums;
+using IxmeZa.Core.Exceptions;
+using IxmeZa.Core.Helpers;
+using IxmeZa.Core.Models.Data;
+using IxmeZa.Core.Proxies;
+
+namespace IxmeZa.Tests;
+
+public class ServerTests
+{
+    private static readonly WindowProxySetting ProxySetting = new(new RegistryEditor());
+
+    [Fact]
+    public async Task Connect_serves_the_local_proxy_and_disconnect_stops_the_core()
+    {
+        var core = await TestCore.SignedInAsync();
+        core.StateManager.ServerState.CurrentSelectedNode = core.StateManager.ServerState.Nodes.First(n => n.CountryCode == "JP");
+
+        var server = await core.ServerManager.ConnectToServer(ProxySetting, TestCore.AppId);
+        var processId = core.ProcessManager.ConnectionProcessId!.Value;
+
+        Assert.Equal("Tokyo 01", server.Name);
+        Assert.Equal(ConnectionStatusEnum.Connected, core.StateManager.ServerState.ConnectionStatus);
+        using (var client = new HttpClient(new HttpClientHandler { Proxy = new WebProxy("127.0.0.1", 11801), UseProxy = true }))
+        {
+            var health = JsonNode.Parse(await client.GetStringAsync(ApiStandIn.Url + "/health"))!;
+            Assert.Equal("ok", (string)health["status"]!);
+        }
+
+        core.ServerManager.DisconnectFromServer(ProxySetting, TestCore.AppId);
+
+        Assert.False(core.ProcessManager.IsProcessRunning(processId));
+        Assert.Equal(ConnectionStatusEnum.Disconnected, core.StateManager.ServerState.ConnectionStatus);
+    }
+
+    [Fact]
+    public async Task A_core_that_does_not_start_raises_a_connect_exception()
+    {
+        var core = await TestCore.SignedInAsync();
+        var workingDirectory = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+        try
+        {
+            var exception = await Assert.ThrowsAsync<ConnectException>(() => core.ServerManager.ConnectToServer(ProxySetting, TestCore.AppId));
+            Assert.Equal("MessageConnectConnectionFailure_Text", exception.Message);
+            Assert.Equal(ConnectionStatusEnum.Disconnected, core.StateManager.ServerState.ConnectionStatus);
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(workingDirectory);
+        }
+    }
+
+    [Fact]
+    public async Task Get_nodes_gives_a_node_a_country_and_the_smart_connect_node()
+    {
+        var core = await TestCore.SignedInAsync();
+        core.StateManager.ServerState.Reset();
+
+        var nodes = await core.ServerManager.GetNodesAsync();
+
+        Assert.Equal(["JP", "SG", "US", "HK"], nodes.Where(n => !n.IsSmartConnect).Select(n => n.CountryCode));
+        Assert.Equal(2, nodes.Single(n => n.CountryCode == "JP").Servers.Count);
+        Assert.True(nodes.Single(n => n.CountryCode == "US").IsVip);
+        var smart = core.StateManager.ServerState.SmartConnectNode!;
+        Assert.Equal(5, smart.Servers.Count);
+        Assert.Same(smart, core.StateManager.ServerState.CurrentSelectedNode);
+    }
+
+    [Fact]
+    public void Xray_config_routes_by_rules_only_for_rule_routing()
+    {
+        var core = new TestCore();
+        var uri = new Uri("trojan://pass@127.0.0.1:443?peer=example.org");
+
+        var rule = JsonNode.Parse(core.ServerManager.GenerateConfigJson(uri, RoutingEnum.Rule))!;
+        var global = JsonNode.Parse(core.ServerManager.GenerateConfigJson(uri, RoutingEnum.Global))!;
+
+        Assert.Contains(rule["routing"]!["rules"]!.AsArray(), r => r!["ip"]?[0]?.ToString() == "geoip:cn");
+        Assert.Null(global["routing"]);
+        Assert.Equal([11801, 11803], global["inbounds"]!.AsArray().Select(i => (int)i!["port"]!));
+    }
+
+    [Fact]
+    public void Speed_test_config_gives_each_server_its_own_port_and_tag()
+    {
+        var core = new TestCore();
+        var servers = Enumerable.Range(1, 3).Select(i => new Server { Name = $"s{i}", Uri = new Uri($"trojan://pass@127.0.0.{i}:443") }).ToList();
+
+        var config = JsonNode.Parse(core.ServerManager.GenerateSpeedTestConfigJson(servers))!;
+
+        Assert.Equal([11830, 11831, 11832], servers.Select(s => s.Routing.AssignedInboundPort));
+        Assert.Equal([11830, 11831, 11832], config["inbounds"]!.AsArray().Select(i => (int)i!["port"]!));
+        var rules = config["routing"]!["rules"]!.AsArray();
+        Assert.Equal(["http11830", "http11831", "http11832"], rules.Select(r => (string)r!["inboundTag"]![0]!));
+        Assert.Equal(["proxy11830", "proxy11831", "proxy11832"], rules.Select(r => (string)r!["outboundTag"]!));
+        Assert.Equal("127.0.0.2", (string)config["outbounds"]!.AsArray().Single(o => (string)o!["tag"]! == "proxy11831")!["settings"]!["servers"]![0]!["address"]!);
+    }
+}

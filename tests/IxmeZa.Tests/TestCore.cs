@@ -1,0 +1,50 @@
+using System.Security.Cryptography;
+using System.Text.Json;
+using IxmeZa.Core.Data;
+using IxmeZa.Core.Managers;
+using IxmeZa.Core.Options;
+using IxmeZa.Core.Services;
+using IxmeZa.Core.Toolbox.Connection;
+
+namespace IxmeZa.Tests;
+
+/// <summary>
+///     The Core's classes joined as the desktop joins them, with the settings row pointing at the API stand-in.
+/// </summary>
+internal sealed class TestCore
+{
+    public const string AppId = "0";
+    public const string DemoEmail = "demo@ixmeza.test";
+    public const string DemoPassword = "demo1234";
+
+    public TestCore()
+    {
+        var dataContext = new DataContext();
+        var appSettings = new AppSettings { AppId = AppId, SourceId = 1, RsaPublicKey = RSA.Create().ExportSubjectPublicKeyInfoPem() };
+        StateManager = new StateManager(dataContext);
+        AppManager = new AppManager(dataContext, StateManager, new ToolService(StateManager, appSettings));
+        ProcessManager = new ProcessManager();
+        ServerManager = new ServerManager(StateManager, new ServerService(StateManager, appSettings), ProcessManager, new LatencyChecker());
+        AuthManager = new AuthManager(StateManager, new AuthService(StateManager, appSettings), ServerManager, new UserManager(StateManager, new UserService(StateManager, appSettings)));
+        ProductManager = new ProductManager(new ProductService(StateManager, appSettings));
+
+        AppManager.InitApp(AppId);
+        StateManager.SettingState.primaryUrl = ApiStandIn.Url;
+        StateManager.SettingState.ProductionBaseurls = JsonSerializer.Serialize(new[] { ApiStandIn.Url });
+        StateManager.UpdateSettingsAsync(StateManager.SettingState).GetAwaiter().GetResult();
+    }
+
+    public StateManager StateManager { get; }
+    public AppManager AppManager { get; }
+    public ProcessManager ProcessManager { get; }
+    public ServerManager ServerManager { get; }
+    public AuthManager AuthManager { get; }
+    public ProductManager ProductManager { get; }
+
+    public static async Task<TestCore> SignedInAsync(string email = DemoEmail, string password = DemoPassword)
+    {
+        var core = new TestCore();
+        Assert.True((await core.AuthManager.LoginAsync(email, password, AppId, 1)).Success);
+        return core;
+    }
+}
