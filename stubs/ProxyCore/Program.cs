@@ -29,7 +29,6 @@ public static class Program
             }
             var listener = new TcpListener(IPAddress.Parse((string)inbound["listen"] ?? "127.0.0.1"), port.Value);
             listener.Start();
-            Console.WriteLine($"http inbound {inbound["tag"]} on {listener.LocalEndpoint}");
             listeners.Add(AcceptAsync(listener));
         }
 
