@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace IxmeZa.Desktop.Views;
+
+public partial class SignInView : UserControl
+{
+    public SignInView()
+    {
+        InitializeComponent();
+    }
+}
