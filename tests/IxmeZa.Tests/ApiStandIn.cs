@@ -1,3 +1,5 @@
+using System.Text.Json;
+using IxmeZa.Core.Managers;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
@@ -14,6 +16,16 @@ internal static class ApiStandIn
     private static readonly WebApplication App = ApiServerApp.Start(["--urls", "http://127.0.0.1:0"]);
 
     public static string Url { get; } = App.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
+
+    /// <summary>
+    ///     Points the settings row of gui.db at the stand-in, as the start script does.
+    /// </summary>
+    public static async Task PointAtAsync(IStateManager stateManager)
+    {
+        stateManager.SettingState.primaryUrl = Url;
+        stateManager.SettingState.ProductionBaseurls = JsonSerializer.Serialize(new[] { Url });
+        await stateManager.UpdateSettingsAsync(stateManager.SettingState);
+    }
 
     public static async Task GrantVipAsync(string email, TimeSpan duration)
     {

@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using System.Text.Json;
 using IxmeZa.Core.Data;
 using IxmeZa.Core.Managers;
 using IxmeZa.Core.Options;
@@ -16,11 +15,12 @@ internal sealed class TestCore
     public const string AppId = "0";
     public const string DemoEmail = "demo@ixmeza.test";
     public const string DemoPassword = "demo1234";
+    public static readonly string PublicKey = RSA.Create().ExportSubjectPublicKeyInfoPem();
 
     public TestCore()
     {
         var dataContext = new DataContext();
-        var appSettings = new AppSettings { AppId = AppId, SourceId = 1, RsaPublicKey = RSA.Create().ExportSubjectPublicKeyInfoPem() };
+        var appSettings = new AppSettings { AppId = AppId, SourceId = 1, RsaPublicKey = PublicKey };
         StateManager = new StateManager(dataContext);
         AppManager = new AppManager(dataContext, StateManager, new ToolService(StateManager, appSettings));
         ProcessManager = new ProcessManager();
@@ -29,9 +29,7 @@ internal sealed class TestCore
         ProductManager = new ProductManager(new ProductService(StateManager, appSettings));
 
         AppManager.InitApp(AppId);
-        StateManager.SettingState.primaryUrl = ApiStandIn.Url;
-        StateManager.SettingState.ProductionBaseurls = JsonSerializer.Serialize(new[] { ApiStandIn.Url });
-        StateManager.UpdateSettingsAsync(StateManager.SettingState).GetAwaiter().GetResult();
+        ApiStandIn.PointAtAsync(StateManager).GetAwaiter().GetResult();
     }
 
     public StateManager StateManager { get; }
