@@ -95,6 +95,21 @@ public class DesktopTests
     }
 
     [AvaloniaFact]
+    public async Task Vip_counter_counts_down_the_remaining_vip_time()
+    {
+        await ApiStandIn.GrantVipAsync("vip@ixmeza.test", TimeSpan.FromDays(2));
+        var (services, _, viewModel) = await StartAsync();
+        Assert.Equal(viewModel.VipDuration.VipTimePlaceholder, viewModel.VipDuration.RemainingVipTime);
+
+        viewModel.SignIn.Email = "vip@ixmeza.test";
+        viewModel.SignIn.Password = "vip12345";
+        await viewModel.SignIn.SignInAsync();
+        await Until(() => !services.StateManager.ServerState.IsRefreshing);
+
+        Assert.StartsWith("VIP 1d 23:", viewModel.VipDuration.RemainingVipTime);
+    }
+
+    [AvaloniaFact]
     public async Task Routing_and_language_are_saved_and_only_another_language_asks_for_a_restart()
     {
         var (services, window, viewModel) = await SignedInAsync();

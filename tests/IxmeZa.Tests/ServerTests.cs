@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Net;
 using System.Text.Json.Nodes;
 using IxmeZa.Core.Enums;
@@ -51,6 +52,37 @@ public class ServerTests
         {
             Directory.SetCurrentDirectory(workingDirectory);
         }
+    }
+
+    [Fact]
+    public async Task Tun_mode_runs_the_sing_box_config_until_disconnected()
+    {
+        var core = await TestCore.SignedInAsync();
+
+        await core.ServerManager.EnableTunMode(TestCore.AppId);
+        var processId = core.ProcessManager.ConnectionProcessId!.Value;
+
+        Assert.True(Core.States.AppState.IsTunEnabled);
+        Assert.Equal(ConnectionStatusEnum.Connected, core.StateManager.ServerState.ConnectionStatus);
+        Assert.Contains("tun-service", Process.GetProcessById(processId).ProcessName);
+
+        core.ServerManager.DisconnectFromServer(ProxySetting, TestCore.AppId);
+        Assert.False(core.ProcessManager.IsProcessRunning(processId));
+        Assert.False(Core.States.AppState.IsTunEnabled);
+    }
+
+    [Fact]
+    public async Task Ping_measures_each_server_through_its_own_port_and_stops_the_core()
+    {
+        var core = await TestCore.SignedInAsync();
+        var node = core.StateManager.ServerState.Nodes.Single(n => n.CountryCode == "JP");
+
+        await core.ServerManager.PingNodeAsync(node, TestCore.AppId);
+
+        Assert.NotEqual(0, node.Delay);
+        Assert.Equal([11830, 11831], node.Servers.Select(s => s.Routing.AssignedOutboundPort));
+        Assert.All(node.Servers, server => Assert.NotNull(server.ServerLatency));
+        Assert.Null(core.ProcessManager.DelayProcessId);
     }
 
     [Fact]
