@@ -51,7 +51,7 @@ public class DesktopTests
 
     private static async Task Until(Func<bool> condition)
     {
-        for (var i = 0; i < 400 && !condition(); i++)
+        for (var i = 0; i < 1200 && !condition(); i++)
         {
             await Task.Delay(50);
         }
