@@ -1,3 +1,4 @@
+using IxmeZa.Core.Constants;
 using IxmeZa.Desktop.Assets.Localizations;
 using ReactiveUI;
 
@@ -17,4 +18,13 @@ public abstract class ViewModelBase : ReactiveObject
         string.IsNullOrEmpty(key) ? string.Empty : Resources.ResourceManager.GetString(key, Resources.Culture) ?? key;
 
     protected static void PostMessage(string key) => MessagePosted?.Invoke(Translate(key));
+
+    /// <summary>
+    ///     Writes the setting state to gui.db and posts the saved / not-saved message.
+    /// </summary>
+    protected static async Task SaveSettingsAsync(AppServices services)
+    {
+        var saved = await services.StateManager.UpdateSettingsAsync(services.StateManager.SettingState);
+        PostMessage(saved ? MessageConstants.Settings.SettingsIsSavedSuccess : MessageConstants.Settings.SettingsIsSavedFailure);
+    }
 }

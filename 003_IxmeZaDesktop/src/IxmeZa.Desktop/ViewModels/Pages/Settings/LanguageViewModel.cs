@@ -1,4 +1,3 @@
-using IxmeZa.Core.Constants;
 using IxmeZa.Core.Enums;
 using IxmeZa.Core.Extensions;
 using ReactiveUI;
@@ -43,18 +42,12 @@ public class LanguageViewModel : ViewModelBase
             this.RaiseAndSetIfChanged(ref _selectedLanguage, value);
             var settingState = _services.StateManager.SettingState;
             settingState.Language = value.Language;
-            Saving = SaveAsync();
+            Saving = SaveSettingsAsync(_services);
             if (value.Language != settingState.InitializedLanguage)
             {
                 OnLanguageChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-    }
-
-    private async Task SaveAsync()
-    {
-        var saved = await _services.StateManager.UpdateSettingsAsync(_services.StateManager.SettingState);
-        PostMessage(saved ? MessageConstants.Settings.SettingsIsSavedSuccess : MessageConstants.Settings.SettingsIsSavedFailure);
     }
 
     public record LanguageItem(LanguageEnum Language, string Name);

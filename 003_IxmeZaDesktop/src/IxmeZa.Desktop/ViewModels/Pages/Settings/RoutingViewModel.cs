@@ -39,7 +39,7 @@ public class RoutingViewModel : ViewModelBase
             }
             this.RaiseAndSetIfChanged(ref _selectedRoutingRule, value);
             _services.StateManager.SettingState.Routing = value.Routing;
-            Saving = SaveAsync();
+            Saving = SaveSettingsAsync(_services);
         }
     }
 
@@ -61,11 +61,5 @@ public class RoutingViewModel : ViewModelBase
         {
             IsRefreshing = false;
         }
-    }
-
-    private async Task SaveAsync()
-    {
-        var saved = await _services.StateManager.UpdateSettingsAsync(_services.StateManager.SettingState);
-        PostMessage(saved ? MessageConstants.Settings.SettingsIsSavedSuccess : MessageConstants.Settings.SettingsIsSavedFailure);
     }
 }
