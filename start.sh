@@ -22,14 +22,14 @@ until curl -sf "$api/health" >/dev/null; do sleep 0.5; done
 config_dir="${XDG_CONFIG_HOME:-$HOME/.config}/IxmeZa Lite/configs"
 mkdir -p "$config_dir"
 python3 - "$config_dir" "$api" <<'PY'
-import json, sqlite3, sys, time
+import datetime, json, sqlite3, sys, time
 config_dir, api = sys.argv[1], sys.argv[2]
 db = sqlite3.connect(f"{config_dir}/gui.db")
-db.execute('create table if not exists "Settings"("Id" integer primary key autoincrement not null, "CreatedAt" bigint not null, '
-           '"UpdatedAt" bigint, "Routing" integer not null, "Language" integer not null, "Region" integer not null, '
+db.execute('create table if not exists "Settings"("Id" integer primary key autoincrement not null, "CreatedAt" datetime not null, '
+           '"UpdatedAt" datetime, "Routing" integer not null, "Language" integer not null, "Region" integer not null, '
            '"primaryUrl" varchar, "productionbaseurls" varchar, "stagingbaseurls" varchar)')
 if db.execute('select count(*) from "Settings"').fetchone()[0] == 0:
-    db.execute('insert into "Settings"("CreatedAt", "Routing", "Language", "Region") values (?, 0, 0, 0)', (int(time.time() * 10**7) + 621355968000000000,))
+    db.execute('insert into "Settings"("CreatedAt", "Routing", "Language", "Region") values (?, 0, 0, 0)', (datetime.datetime.now().isoformat(timespec='milliseconds'),))
 db.execute('update "Settings" set "primaryUrl" = ?, "productionbaseurls" = ?', (api, json.dumps([api])))
 db.commit()
 open(f"{config_dir}/gui_check.txt", "w").write(time.ctime())
