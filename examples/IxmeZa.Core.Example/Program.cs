@@ -58,6 +58,12 @@ public static class Program
             Console.WriteLine($"node {node.Name} ({node.Servers.Count} servers): delay {node.Delay} ms");
         }
 
+        foreach (var (name, isTag) in new[] { ("Japan", false), ("Streaming", true) })
+        {
+            var serverNodes = serverManager.CreateServerNodesForCountry(name, isTag);
+            Console.WriteLine($"the nodes of {(isTag ? "tag" : "country")} {name}: {string.Join(", ", serverNodes.Select(n => n.Name))}");
+        }
+
         var proxySetting = new WindowProxySetting(new RegistryEditor());
         await serverManager.EnableTunMode(appSettings.AppId);
         Console.WriteLine($"TUN mode: {stateManager.ServerState.ConnectionStatus}, core process {processManager.ConnectionProcessId}");

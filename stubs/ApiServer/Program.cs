@@ -13,7 +13,6 @@ public class Account
 {
     public string Id { get; set; } = Guid.NewGuid().ToString("N")[..8];
     public string Email { get; set; }
-    public string DeviceId { get; set; }
     public string Password { get; set; }
     public long VipExpiredAt { get; set; }
 }
@@ -82,7 +81,7 @@ public static class ApiServerApp
             {
                 return Fail("The given data was invalid.", 422, new { password = new[] { "The password must be at least 6 characters, without spaces." } });
             }
-            var account = new Account { DeviceId = form["deviceId"], Password = password };
+            var account = new Account { Password = password };
             accounts.Add(account);
             return Ok(SignIn(account), "MessageUserRegisterSuccess_Text");
         });

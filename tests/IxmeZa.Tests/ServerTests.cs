@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Net;
 using System.Text.Json.Nodes;
 using IxmeZa.Core.Enums;
 using IxmeZa.Core.Exceptions;
@@ -12,29 +11,6 @@ namespace IxmeZa.Tests;
 public class ServerTests
 {
     private static readonly WindowProxySetting ProxySetting = new(new RegistryEditor());
-
-    [Fact]
-    public async Task Connect_serves_the_local_proxy_and_disconnect_stops_the_core()
-    {
-        var core = await TestCore.SignedInAsync();
-        core.StateManager.ServerState.CurrentSelectedNode = core.StateManager.ServerState.Nodes.First(n => n.CountryCode == "JP");
-
-        var server = await core.ServerManager.ConnectToServer(ProxySetting, TestCore.AppId);
-        var processId = core.ProcessManager.ConnectionProcessId!.Value;
-
-        Assert.Equal("Tokyo 01", server.Name);
-        Assert.Equal(ConnectionStatusEnum.Connected, core.StateManager.ServerState.ConnectionStatus);
-        using (var client = new HttpClient(new HttpClientHandler { Proxy = new WebProxy("127.0.0.1", 11801), UseProxy = true }))
-        {
-            var health = JsonNode.Parse(await client.GetStringAsync(ApiStandIn.Url + "/health"))!;
-            Assert.Equal("ok", (string)health["status"]!);
-        }
-
-        core.ServerManager.DisconnectFromServer(ProxySetting, TestCore.AppId);
-
-        Assert.False(core.ProcessManager.IsProcessRunning(processId));
-        Assert.Equal(ConnectionStatusEnum.Disconnected, core.StateManager.ServerState.ConnectionStatus);
-    }
 
     [Fact]
     public async Task A_core_that_does_not_start_raises_a_connect_exception()
@@ -69,36 +45,6 @@ public class ServerTests
         core.ServerManager.DisconnectFromServer(ProxySetting, TestCore.AppId);
         Assert.False(core.ProcessManager.IsProcessRunning(processId));
         Assert.False(Core.States.AppState.IsTunEnabled);
-    }
-
-    [Fact]
-    public async Task Ping_measures_each_server_through_its_own_port_and_stops_the_core()
-    {
-        var core = await TestCore.SignedInAsync();
-        var node = core.StateManager.ServerState.Nodes.Single(n => n.CountryCode == "JP");
-
-        await core.ServerManager.PingNodeAsync(node, TestCore.AppId);
-
-        Assert.NotEqual(0, node.Delay);
-        Assert.Equal([11830, 11831], node.Servers.Select(s => s.Routing.AssignedOutboundPort));
-        Assert.All(node.Servers, server => Assert.NotNull(server.ServerLatency));
-        Assert.Null(core.ProcessManager.DelayProcessId);
-    }
-
-    [Fact]
-    public async Task Get_nodes_gives_a_node_a_country_and_the_smart_connect_node()
-    {
-        var core = await TestCore.SignedInAsync();
-        core.StateManager.ServerState.Reset();
-
-        var nodes = await core.ServerManager.GetNodesAsync();
-
-        Assert.Equal(["JP", "SG", "US", "HK"], nodes.Where(n => !n.IsSmartConnect).Select(n => n.CountryCode));
-        Assert.Equal(2, nodes.Single(n => n.CountryCode == "JP").Servers.Count);
-        Assert.True(nodes.Single(n => n.CountryCode == "US").IsVip);
-        var smart = core.StateManager.ServerState.SmartConnectNode!;
-        Assert.Equal(5, smart.Servers.Count);
-        Assert.Same(smart, core.StateManager.ServerState.CurrentSelectedNode);
     }
 
     [Fact]

@@ -89,7 +89,7 @@ namespace IxmeZa.Core.Managers
         public List<Node> MapToNodes(Root rootUrls)
         {
             var servers = rootUrls.Servers
-                .Where(s => Uri.IsWellFormedUriString(s.Url, UriKind.Absolute))
+                .Where(s => Uri.TryCreate(s.Url, UriKind.Absolute, out _))
                 .Select(s => (Info: s, Server: new Server { Name = s.Name, Country = s.Country, IsVip = s.IsVip, Uri = new Uri(s.Url) }))
                 .ToList();
             if (servers.Count == 0)

@@ -19,7 +19,7 @@ public class ProfileViewModel : ViewModelBase
         var userState = services.StateManager.UserState;
         AuthService = new AuthService
         {
-            CurrentUser = new AuthInfo { Email = userState.User?.Email, ExternalId = userState.User?.ExternalId, Profile = userState.SubscriptionInfo },
+            CurrentUser = new AuthInfo { ExternalId = userState.User?.ExternalId, Profile = userState.SubscriptionInfo },
             UpdateInfo = services.VersionInfo
         };
     }

@@ -42,11 +42,12 @@ public class ServerViewModel : ViewModelBase
         serverState.IsRefreshing = true;
         try
         {
-            foreach (var node in await _services.ServerManager.GetNodesAsync())
+            var nodes = await _services.ServerManager.GetNodesAsync();
+            foreach (var node in nodes)
             {
                 await _services.ServerManager.PingNodeAsync(node, _services.AppSettings.AppId);
             }
-            PostMessage(MessageConstants.Nodes.RefreshNodesSuccess);
+            PostMessage(nodes.Count > 0 ? MessageConstants.Nodes.RefreshNodesSuccess : MessageConstants.General.NetworkFailureMessage);
         }
         finally
         {

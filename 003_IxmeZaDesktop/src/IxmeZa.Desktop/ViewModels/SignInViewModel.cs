@@ -35,12 +35,6 @@ public class SignInViewModel(AppServices services) : ViewModelBase
 
     public async Task SignInAsync()
     {
-        if (string.IsNullOrWhiteSpace(Email) || string.IsNullOrEmpty(Password))
-        {
-            Message = Translate("MessageSignInFieldsEmpty_Text");
-            return;
-        }
-
         IsSigningIn = true;
         try
         {

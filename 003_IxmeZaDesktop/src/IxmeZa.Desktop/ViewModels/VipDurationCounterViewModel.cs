@@ -34,6 +34,6 @@ public class VipDurationCounterViewModel : ViewModelBase
     private void Tick()
     {
         var left = _vipEnd - DateTimeOffset.UtcNow;
-        RemainingVipTime = left > TimeSpan.Zero ? $"VIP {left.Value.Days}d {left.Value:hh\\:mm\\:ss}" : VipTimePlaceholder;
+        RemainingVipTime = left > TimeSpan.Zero ? string.Format(Translate("VipRemainingTime_Text"), left.Value.Days, left.Value) : VipTimePlaceholder;
     }
 }

@@ -26,8 +26,6 @@ public class UpdateVersionDialogViewModel(string version, string downloadUrl, bo
         set => this.RaiseAndSetIfChanged(ref _message, value);
     }
 
-    public string? DownloadedFile { get; private set; }
-
     /// <summary>
     ///     Downloads the new version into the user's Downloads folder.
     /// </summary>
@@ -44,7 +42,6 @@ public class UpdateVersionDialogViewModel(string version, string downloadUrl, bo
             {
                 await download.CopyToAsync(stream);
             }
-            DownloadedFile = file;
             Message = string.Format(Translate("DialogUpdateDownloaded_Text"), file);
         }
         catch (Exception e)

@@ -37,11 +37,6 @@ namespace IxmeZa.Core.Models.Config.Routing
 
     public class RoutingBalancerConfig
     {
-        [JsonPropertyName("tag")]
-        public string Tag { get; set; }
-
-        [JsonPropertyName("selector")]
-        public List<string> Selector { get; set; } = [];
     }
 
     public class SingBoxRoutingRuleSet

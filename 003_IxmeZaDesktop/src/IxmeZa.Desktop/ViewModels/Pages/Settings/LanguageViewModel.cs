@@ -25,11 +25,6 @@ public class LanguageViewModel : ViewModelBase
 
     public List<LanguageItem> Languages { get; }
 
-    /// <summary>
-    ///     The last save of a choice, for whoever waits on it.
-    /// </summary>
-    public Task Saving { get; private set; } = Task.CompletedTask;
-
     public LanguageItem SelectedLanguage
     {
         get => _selectedLanguage;
@@ -42,7 +37,7 @@ public class LanguageViewModel : ViewModelBase
             this.RaiseAndSetIfChanged(ref _selectedLanguage, value);
             var settingState = _services.StateManager.SettingState;
             settingState.Language = value.Language;
-            Saving = SaveSettingsAsync(_services);
+            _ = SaveSettingsAsync(_services);
             if (value.Language != settingState.InitializedLanguage)
             {
                 OnLanguageChanged?.Invoke(this, EventArgs.Empty);

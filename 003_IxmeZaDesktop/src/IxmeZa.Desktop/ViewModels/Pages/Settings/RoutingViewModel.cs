@@ -23,11 +23,6 @@ public class RoutingViewModel : ViewModelBase
 
     public List<RoutingRule> RoutingRules { get; }
 
-    /// <summary>
-    ///     The last save of a choice, for whoever waits on it.
-    /// </summary>
-    public Task Saving { get; private set; } = Task.CompletedTask;
-
     public RoutingRule SelectedRoutingRule
     {
         get => _selectedRoutingRule;
@@ -39,7 +34,7 @@ public class RoutingViewModel : ViewModelBase
             }
             this.RaiseAndSetIfChanged(ref _selectedRoutingRule, value);
             _services.StateManager.SettingState.Routing = value.Routing;
-            Saving = SaveSettingsAsync(_services);
+            _ = SaveSettingsAsync(_services);
         }
     }
 

@@ -14,15 +14,6 @@ public class ShadowsocksInboundConfigSetting : InboundConfigSetting
 
 public class ShadowsocksInboundClientConfig
 {
-    [JsonPropertyName("method")]
-    public string Method { get; set; }
-
     [JsonPropertyName("password")]
     public required string Password { get; set; }
-
-    [JsonPropertyName("email")]
-    public string Email { get; set; }
-
-    [JsonPropertyName("level")]
-    public int? Level { get; set; }
 }

@@ -16,10 +16,4 @@ public class TrojanInboundClientConfig
 {
     [JsonPropertyName("password")]
     public required string Password { get; set; }
-
-    [JsonPropertyName("email")]
-    public string Email { get; set; }
-
-    [JsonPropertyName("level")]
-    public int? Level { get; set; }
 }

@@ -19,13 +19,4 @@ public class VLessInboundClientConfig
 {
     [JsonPropertyName("id")]
     public required string Id { get; set; }
-
-    [JsonPropertyName("flow")]
-    public string Flow { get; set; }
-
-    [JsonPropertyName("email")]
-    public string Email { get; set; }
-
-    [JsonPropertyName("level")]
-    public int? Level { get; set; }
 }

@@ -19,10 +19,4 @@ public class VMessInboundClientConfig
 {
     [JsonPropertyName("id")]
     public required string Id { get; set; }
-
-    [JsonPropertyName("email")]
-    public string Email { get; set; }
-
-    [JsonPropertyName("level")]
-    public int? Level { get; set; }
 }
