@@ -113,9 +113,9 @@ public class DesktopTests
     }
 
     [AvaloniaFact]
-    public async Task Signing_in_shows_the_pinged_nodes_and_connect_serves_the_local_proxy_until_disconnected()
+    public async Task Signing_in_shows_the_pinged_nodes()
     {
-        var (services, window, viewModel) = await SignedInAsync();
+        var (services, window, _) = await SignedInAsync();
         var serverState = services.StateManager.ServerState;
 
         Assert.False(Find<SignInView>(window).IsEffectivelyVisible);
@@ -130,8 +130,14 @@ public class DesktopTests
         Assert.Equal([11830, 11831], japan.Servers.Select(s => s.Routing.AssignedOutboundPort));
         Assert.All(japan.Servers, server => Assert.NotNull(server.ServerLatency));
         Assert.Null(services.ProcessManager.DelayProcessId);
+    }
 
-        ((ServerViewModel)viewModel.CurrentPage).SelectedNode = japan;
+    [AvaloniaFact]
+    public async Task Connect_serves_the_local_proxy_until_disconnected()
+    {
+        var (services, _, viewModel) = await SignedInAsync();
+
+        ((ServerViewModel)viewModel.CurrentPage).SelectedNode = services.StateManager.ServerState.Nodes.Single(n => n.CountryCode == "JP");
         await viewModel.ToggleConnectionAsync();
         var processId = services.ProcessManager.ConnectionProcessId!.Value;
         Assert.Equal(ViewModelBase.Translate("ConnectConnected_Text"), viewModel.ConnectionStatusText);
