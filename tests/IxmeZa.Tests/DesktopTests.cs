@@ -1,3 +1,5 @@
+using System.Net;
+using System.Text.Json.Nodes;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
@@ -7,8 +9,6 @@ using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using Avalonia.ReactiveUI;
 using Avalonia.VisualTree;
-using System.Net;
-using System.Text.Json.Nodes;
 using DialogHostAvalonia;
 using IxmeZa.Core.Constants;
 using IxmeZa.Core.Data;
@@ -156,7 +156,7 @@ public class DesktopTests
     {
         var (_, _, viewModel) = await SignedInAsync();
         // signing out on another device ends the account's sessions, so the server list is refused
-        await (await Task.Run(() => TestCore.SignedInAsync())).AuthManager.LogoutAsync(TestCore.AppId);
+        await (await TestCore.SignedInAsync()).AuthManager.LogoutAsync(TestCore.AppId);
 
         await ((ServerViewModel)viewModel.CurrentPage).RefreshNodesAsync();
 
@@ -241,7 +241,7 @@ public class DesktopTests
     public async Task Sign_out_returns_to_the_sign_in_view_clears_the_state_and_ends_the_session()
     {
         var (services, window, viewModel) = await SignedInAsync();
-        var otherDevice = await Task.Run(() => TestCore.SignedInAsync());
+        var otherDevice = await TestCore.SignedInAsync();
         Assert.True((await otherDevice.AuthManager.CheckSessionAsync(TestCore.AppId)).Data);
         viewModel.ShowProfile();
 

@@ -29,7 +29,8 @@ internal sealed class TestCore
         ProductManager = new ProductManager(new ProductService(StateManager, appSettings));
 
         AppManager.InitApp(AppId);
-        ApiStandIn.PointAtAsync(StateManager).GetAwaiter().GetResult();
+        // off the caller's thread, so that a UI test's dispatcher is not blocked on itself
+        Task.Run(() => ApiStandIn.PointAtAsync(StateManager)).GetAwaiter().GetResult();
     }
 
     public StateManager StateManager { get; }
