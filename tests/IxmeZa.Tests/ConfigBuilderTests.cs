@@ -30,6 +30,11 @@ public class ConfigBuilderTests
         Assert.Equal("shadowsocks", (string)singBox["type"]!);
         Assert.Equal("secret1", (string)singBox["password"]!);
         Assert.Equal(8388, (int)singBox["server_port"]!);
+
+        // the URL-safe base64 alphabet
+        var urlSafe = $"ss://{Convert.ToBase64String(Encoding.UTF8.GetBytes("aes-256-gcm:pa?ss>")).Replace('/', '_').Replace('+', '-')}@127.0.0.1:8388";
+        Assert.Equal("pa?ss>", (string)Xray(urlSafe)["settings"]!["servers"]![0]!["password"]!);
+        Assert.Equal("pa?ss>", (string)SingBox(urlSafe)["password"]!);
     }
 
     [Fact]
@@ -82,5 +87,10 @@ public class ConfigBuilderTests
         Assert.Null(singBox["tls"]!["reality"]);
         Assert.Equal("ws", (string)singBox["transport"]!["type"]!);
         Assert.Equal("cdn.example.com", (string)singBox["transport"]!["headers"]!["Host"]!);
+
+        // a plain link, with no security parameter
+        const string plain = "vless://0b6e2d4c-1111-2222-3333-444455556666@127.0.0.1:443?type=tcp";
+        Assert.Equal("tcp", (string)Xray(plain)["streamSettings"]!["network"]!);
+        Assert.Equal("vless", (string)SingBox(plain)["type"]!);
     }
 }

@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using Avalonia;
 using Avalonia.Controls;
@@ -235,6 +236,20 @@ public class DesktopTests
 
         Assert.Equal(ViewModelBase.Translate(MessageConstants.Settings.RoutingRulesRefreshSuccess), viewModel.Message);
         Assert.All(files, file => Assert.Equal(16, new FileInfo(file.GetFilePath()).Length));
+
+        // a download that breaks off leaves the file as it was
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        _ = Task.Run(async () =>
+        {
+            using var client = await listener.AcceptTcpClientAsync();
+            await client.GetStream().ReadAsync(new byte[4096]);
+            await client.GetStream().WriteAsync("HTTP/1.1 200 OK\r\nContent-Length: 1000\r\n\r\npartial"u8.ToArray());
+        });
+        files[0].Url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/{files[0].Name}";
+        await OpenSettings(window, viewModel).Routing.OnRefreshRoutingRules();
+        listener.Stop();
+        Assert.Equal(16, new FileInfo(files[0].GetFilePath()).Length);
     }
 
     [AvaloniaFact]

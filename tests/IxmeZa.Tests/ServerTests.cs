@@ -1,10 +1,15 @@
 using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using IxmeZa.Core.Enums;
 using IxmeZa.Core.Exceptions;
 using IxmeZa.Core.Helpers;
 using IxmeZa.Core.Models.Data;
+using IxmeZa.Core.Options;
 using IxmeZa.Core.Proxies;
+using IxmeZa.Core.Services;
+using IxmeZa.Core.Toolbox.Connection;
 
 namespace IxmeZa.Tests;
 
@@ -59,6 +64,45 @@ public class ServerTests
         Assert.Contains(rule["routing"]!["rules"]!.AsArray(), r => r!["ip"]?[0]?.ToString() == "geoip:cn");
         Assert.Null(global["routing"]);
         Assert.Equal([11801, 11803], global["inbounds"]!.AsArray().Select(i => (int)i!["port"]!));
+        Assert.Equal(["1.1.1.1", "8.8.8.8", "8.8.4.4"], global["dns"]!["servers"]!.AsArray().Take(3).Select(s => (string)s!));
+    }
+
+    [Fact]
+    public async Task A_server_list_that_the_server_refuses_is_a_failure()
+    {
+        var core = new TestCore();
+        var appSettings = new AppSettings { AppId = TestCore.AppId, SourceId = 1, RsaPublicKey = TestCore.PublicKey };
+
+        var result = await new ServerService(core.StateManager, appSettings).GetSubscribedServersAsync(null, "no-such-session", "All", 10);
+
+        Assert.False(result.Success);
+    }
+
+    [Fact]
+    public async Task A_delay_check_through_a_proxy_that_refuses_reports_minus_one()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var server = new Server { Name = "s1", Uri = new Uri("trojan://pass@127.0.0.1:443") };
+        server.Routing.AssignedOutboundPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        using var cancellation = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+
+        var latency = await new LatencyChecker().CheckRealDelayAsync(server, new Server { Name = "delay-test", Uri = new Uri($"{ApiStandIn.Url}/health") }, cancellation);
+
+        Assert.Equal(-1, latency.Latency);
+    }
+
+    [Fact]
+    public async Task Speed_test_of_a_url_reports_megabits_a_second()
+    {
+        const int bytes = 64 * 1024 * 1024;
+        var stopwatch = Stopwatch.StartNew();
+
+        var speed = await new SpeedTestChecker().CheckSpeedAsync(new Uri($"{ApiStandIn.Url}/files/speedtest.bin?bytes={bytes}"));
+
+        // the download took no longer than the whole call
+        Assert.True(speed >= bytes / 1024m / 1000 * 8 / (decimal)stopwatch.Elapsed.TotalSeconds, $"{speed} Mbps");
     }
 
     [Fact]

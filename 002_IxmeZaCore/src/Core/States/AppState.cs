@@ -79,7 +79,8 @@ public sealed partial class AppState:INotifyPropertyChanged, IAppState
                 }
             }
 
-            return Guid.NewGuid().ToString();
+            _deviceId = Guid.NewGuid().ToString();
+            return _deviceId;
         }
     }
 

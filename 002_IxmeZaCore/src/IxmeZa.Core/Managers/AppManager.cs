@@ -123,67 +123,75 @@ namespace IxmeZa.Core.Managers
             {
                 var downloadStream = await httpClient.GetStreamAsync(CoreConstants.FileData.GeoIp.Url, new CancellationTokenSource(10000).Token);
                 await using (downloadStream)
-                await using (var fs = new FileStream(CoreConstants.FileData.GeoIp.GetFilePath(), FileMode.Create, FileAccess.Write))
+                await using (var fs = new FileStream(CoreConstants.FileData.GeoIp.GetFilePath() + ".tmp", FileMode.Create, FileAccess.Write))
                 {
                     await downloadStream.CopyToAsync(fs);
                     await fs.FlushAsync();
                 }
+                File.Move(CoreConstants.FileData.GeoIp.GetFilePath() + ".tmp", CoreConstants.FileData.GeoIp.GetFilePath(), true);
 
                 downloadStream = await httpClient.GetStreamAsync(CoreConstants.FileData.GeoSite.Url, new CancellationTokenSource(10000).Token);
                 await using (downloadStream)
-                await using (var fs = new FileStream(CoreConstants.FileData.GeoSite.GetFilePath(), FileMode.Create, FileAccess.Write))
+                await using (var fs = new FileStream(CoreConstants.FileData.GeoSite.GetFilePath() + ".tmp", FileMode.Create, FileAccess.Write))
                 {
                     await downloadStream.CopyToAsync(fs);
                     await fs.FlushAsync();
                 }
+                File.Move(CoreConstants.FileData.GeoSite.GetFilePath() + ".tmp", CoreConstants.FileData.GeoSite.GetFilePath(), true);
 
                 downloadStream = await httpClient.GetStreamAsync(CoreConstants.FileData.GeoSiteCN.Url, new CancellationTokenSource(10000).Token);
                 await using (downloadStream)
-                await using (var fs = new FileStream(CoreConstants.FileData.GeoSiteCN.GetFilePath(), FileMode.Create, FileAccess.Write))
+                await using (var fs = new FileStream(CoreConstants.FileData.GeoSiteCN.GetFilePath() + ".tmp", FileMode.Create, FileAccess.Write))
                 {
                     await downloadStream.CopyToAsync(fs);
                     await fs.FlushAsync();
                 }
+                File.Move(CoreConstants.FileData.GeoSiteCN.GetFilePath() + ".tmp", CoreConstants.FileData.GeoSiteCN.GetFilePath(), true);
 
                 downloadStream = await httpClient.GetStreamAsync(CoreConstants.FileData.GeoSitePrivate.Url, new CancellationTokenSource(10000).Token);
                 await using (downloadStream)
-                await using (var fs = new FileStream(CoreConstants.FileData.GeoSitePrivate.GetFilePath(), FileMode.Create, FileAccess.Write))
+                await using (var fs = new FileStream(CoreConstants.FileData.GeoSitePrivate.GetFilePath() + ".tmp", FileMode.Create, FileAccess.Write))
                 {
                     await downloadStream.CopyToAsync(fs);
                     await fs.FlushAsync();
                 }
+                File.Move(CoreConstants.FileData.GeoSitePrivate.GetFilePath() + ".tmp", CoreConstants.FileData.GeoSitePrivate.GetFilePath(), true);
 
                 downloadStream = await httpClient.GetStreamAsync(CoreConstants.FileData.GeoIpCN.Url, new CancellationTokenSource(10000).Token);
                 await using (downloadStream)
-                await using (var fs = new FileStream(CoreConstants.FileData.GeoIpCN.GetFilePath(), FileMode.Create, FileAccess.Write))
+                await using (var fs = new FileStream(CoreConstants.FileData.GeoIpCN.GetFilePath() + ".tmp", FileMode.Create, FileAccess.Write))
                 {
                     await downloadStream.CopyToAsync(fs);
                     await fs.FlushAsync();
                 }
+                File.Move(CoreConstants.FileData.GeoIpCN.GetFilePath() + ".tmp", CoreConstants.FileData.GeoIpCN.GetFilePath(), true);
 
                 downloadStream = await httpClient.GetStreamAsync(CoreConstants.FileData.GeoIpPrivate.Url, new CancellationTokenSource(10000).Token);
                 await using (downloadStream)
-                await using (var fs = new FileStream(CoreConstants.FileData.GeoIpPrivate.GetFilePath(), FileMode.Create, FileAccess.Write))
+                await using (var fs = new FileStream(CoreConstants.FileData.GeoIpPrivate.GetFilePath() + ".tmp", FileMode.Create, FileAccess.Write))
                 {
                     await downloadStream.CopyToAsync(fs);
                     await fs.FlushAsync();
                 }
+                File.Move(CoreConstants.FileData.GeoIpPrivate.GetFilePath() + ".tmp", CoreConstants.FileData.GeoIpPrivate.GetFilePath(), true);
 
                 downloadStream = await httpClient.GetStreamAsync(CoreConstants.FileData.GeoSiteAds.Url, new CancellationTokenSource(10000).Token);
                 await using (downloadStream)
-                await using (var fs = new FileStream(CoreConstants.FileData.GeoSiteAds.GetFilePath(), FileMode.Create, FileAccess.Write))
+                await using (var fs = new FileStream(CoreConstants.FileData.GeoSiteAds.GetFilePath() + ".tmp", FileMode.Create, FileAccess.Write))
                 {
                     await downloadStream.CopyToAsync(fs);
                     await fs.FlushAsync();
                 }
+                File.Move(CoreConstants.FileData.GeoSiteAds.GetFilePath() + ".tmp", CoreConstants.FileData.GeoSiteAds.GetFilePath(), true);
 
                 downloadStream = await httpClient.GetStreamAsync(CoreConstants.FileData.GeoSiteGoogle.Url, new CancellationTokenSource(10000).Token);
                 await using (downloadStream)
-                await using (var fs = new FileStream(CoreConstants.FileData.GeoSiteGoogle.GetFilePath(), FileMode.Create, FileAccess.Write))
+                await using (var fs = new FileStream(CoreConstants.FileData.GeoSiteGoogle.GetFilePath() + ".tmp", FileMode.Create, FileAccess.Write))
                 {
                     await downloadStream.CopyToAsync(fs);
                     await fs.FlushAsync();
                 }
+                File.Move(CoreConstants.FileData.GeoSiteGoogle.GetFilePath() + ".tmp", CoreConstants.FileData.GeoSiteGoogle.GetFilePath(), true);
 
                 Log.Debug("Refreshed routing files");
                 return true;

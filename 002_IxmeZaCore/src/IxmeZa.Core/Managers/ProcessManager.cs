@@ -48,7 +48,7 @@ namespace IxmeZa.Core.Managers
 
             try
             {
-                var process = Process.Start(startInfo);
+                using var process = Process.Start(startInfo);
                 if (process is null)
                 {
                     return null;
@@ -127,10 +127,11 @@ namespace IxmeZa.Core.Managers
             }
         }
 
-        public static async Task<string> GetCliWrapOutput(string target, string[] arguments)
+        public static async Task<string> GetCliWrapOutput(string target, string[] arguments, string standardInput = "")
         {
             var result = await Cli.Wrap(target)
                 .WithArguments(arguments)
+                .WithStandardInputPipe(PipeSource.FromString(standardInput))
                 .WithValidation(CommandResultValidation.None)
                 .ExecuteBufferedAsync();
             return result.StandardOutput;

@@ -103,7 +103,7 @@ namespace IxmeZa.Core.Services
                 // 處理 422 狀態碼
                 if (response.StatusCode == HttpStatusCode.UnprocessableEntity)
                 {
-                    var jsonDoc = JsonDocument.Parse(await response.Content.ReadAsStringAsync());
+                    using var jsonDoc = JsonDocument.Parse(await response.Content.ReadAsStringAsync());
                     var statusProperty = jsonDoc.RootElement.GetProperty("status");
                     if (statusProperty.GetString() == "fail")
                     {
@@ -220,7 +220,7 @@ namespace IxmeZa.Core.Services
                 // 處理 422 狀態碼
                 if (response.StatusCode == HttpStatusCode.UnprocessableEntity)
                 {
-                    var jsonDoc = JsonDocument.Parse(await response.Content.ReadAsStringAsync());
+                    using var jsonDoc = JsonDocument.Parse(await response.Content.ReadAsStringAsync());
                     var statusProperty = jsonDoc.RootElement.GetProperty("status");
                     if (statusProperty.GetString() == "fail")
                     {
@@ -286,7 +286,7 @@ namespace IxmeZa.Core.Services
                     { "osVersion", $"v:{Environment.OSVersion.Version.Major} ({Environment.OSVersion.Version.Build})" }, { "externalId", _stateManager.UserState.User.ExternalId }
                 };
 
-                string paramString = string.Join("&", requestData.Select(kvp => kvp.Key + "=" + kvp.Value));
+                string paramString = string.Join("&", requestData.Select(kvp => kvp.Key + "=" + WebUtility.UrlEncode(kvp.Value)));
 
                 var response = await SendAsync("/check-session-2?" + paramString, HttpMethod.Get, null, null, language,
                     cancellationTokenSec);

@@ -120,7 +120,7 @@ namespace IxmeZa.Core.Services
                         }
                     }
 
-                    using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                    using var cts = new CancellationTokenSource(cancellationTokenSec > 0 ? TimeSpan.FromSeconds(cancellationTokenSec) : Timeout.InfiniteTimeSpan);
                     var cancellationToken = cts.Token;
 
                     HttpResponseMessage response = new();
@@ -183,7 +183,7 @@ namespace IxmeZa.Core.Services
                 }
 
                 var endpoint = "/health";
-                var handler = new SocketsHttpHandler
+                using var handler = new SocketsHttpHandler
                 {
                     UseProxy = false
                 };
@@ -201,7 +201,8 @@ namespace IxmeZa.Core.Services
                         }
 
                         using var cts = new CancellationTokenSource(5000);
-                        var response1 = await new HttpClient(handler).SendAsync(testMessage, cts.Token);
+                        using var primaryClient = new HttpClient(handler, false);
+                        using var response1 = await primaryClient.SendAsync(testMessage, cts.Token);
                         if (!response1.IsSuccessStatusCode)
                         {
                             throw new OperationCanceledException($"Test Speed Received response:{response1.StatusCode}");
@@ -265,7 +266,7 @@ namespace IxmeZa.Core.Services
                             }
 
                             sw.Start();
-                            var response = await client.SendAsync(testMessage, cts.Token);
+                            using var response = await client.SendAsync(testMessage, cts.Token);
                             sw.Stop();
 
                             var result = false;

@@ -47,6 +47,10 @@ namespace IxmeZa.Core.Services
                 };
 
                 var response = await SendAsync("/profile-2", HttpMethod.Post, data, requestHeaders, languageTag, cancellationToken);
+                if (!response.IsSuccessStatusCode)
+                {
+                    throw new InvalidOperationException($"Received response:{response.StatusCode}");
+                }
 
                 return BaseResult<string>.CreateSuccessResult(await response.Content.ReadAsStringAsync());
             }

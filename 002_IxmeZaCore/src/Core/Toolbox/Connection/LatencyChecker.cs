@@ -46,11 +46,11 @@ namespace IxmeZa.Core.Toolbox.Connection
                         try
                         {
                             var stopwatch = new Stopwatch();
-                            stopwatch.Start();
                             if (OperatingSystem.IsMacOS())
                             {
                                 await Task.Delay(500); // https://github.com/MatsuriDayo/sing-box/issues/801
                             }
+                            stopwatch.Start();
                             await httpClient.GetAsync(toServer.Uri, cancellationToken.Token);
                             stopwatch.Stop();
                             delays.Add(stopwatch.ElapsedMilliseconds);
@@ -70,7 +70,7 @@ namespace IxmeZa.Core.Toolbox.Connection
 
                     var latency = delays.Where(delay => delay > 0)
                                         .OrderBy(delay => delay)
-                                        .FirstOrDefault();
+                                        .FirstOrDefault(-1);
 
                     fromServer.ServerLatency = new ServerLatency(fromServer, toServer, latency);
                     Log.Debug($"Sending round trip check from server: {fromServer.Host} [{fromServer.Country}] to server: {toServer.Host} - result: {fromServer.ServerLatency.Latency}ms");

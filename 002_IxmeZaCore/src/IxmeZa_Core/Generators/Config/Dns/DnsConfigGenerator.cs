@@ -22,7 +22,7 @@ namespace IxmeZa.Core.Generators.Config.Dns
                         new()
                         {
                             "8.8.8.8",
-                            "4.4.4.4"
+                            "8.8.4.4"
                         }
                     }
                 },
@@ -30,7 +30,7 @@ namespace IxmeZa.Core.Generators.Config.Dns
                 [
                     "1.1.1.1",
                     "8.8.8.8",
-                    "4.4.4.4",
+                    "8.8.4.4",
                     new DnsServerConfig
                     {
                         Address = "223.5.5.5",

@@ -47,7 +47,7 @@ namespace IxmeZa.Core.Generators.Config.Dns
                    },
                    new DnsServer
                    {
-                       Address = "tcp://4.4.4.4", 
+                       Address = "tcp://8.8.4.4", 
                        Detour = server != string.Empty ? "direct": string.Empty,
                    },
                    new DnsServer

@@ -31,14 +31,14 @@ namespace IxmeZa.Core.Generators.Config.Outbound.Protocol.Resolver
 
         public OutboundConfigSetting ResolveOutboundConfigSetting()
         {
-            var userInfo = HttpUtility.UrlDecode(_uri.UserInfo);
+            var userInfo = HttpUtility.UrlDecode(_uri.UserInfo).Replace('-', '+').Replace('_', '/');
 
             if (userInfo.Length % 4 > 0)
             {
                 userInfo = userInfo.PadRight(userInfo.Length + 4 - (userInfo.Length % 4), '=');
             }
 
-            var secrets = Encoding.UTF8.GetString(Convert.FromBase64String(userInfo)).Split(":");
+            var secrets = Encoding.UTF8.GetString(Convert.FromBase64String(userInfo)).Split(':', 2);
             var (method, password) = (secrets[0], secrets[1]);
 
             return new ShadowsocksOutboundConfigSetting()
@@ -68,14 +68,14 @@ namespace IxmeZa.Core.Generators.Config.Outbound.Protocol.Resolver
 
         public List<SingBoxOutboundConfig> ResolveSingBoxOutBoundConfig()
         {
-            var userInfo = HttpUtility.UrlDecode(_uri.UserInfo);
+            var userInfo = HttpUtility.UrlDecode(_uri.UserInfo).Replace('-', '+').Replace('_', '/');
 
             if (userInfo.Length % 4 > 0)
             {
                 userInfo = userInfo.PadRight(userInfo.Length + 4 - (userInfo.Length % 4), '=');
             }
 
-            var secrets = Encoding.UTF8.GetString(Convert.FromBase64String(userInfo)).Split(":");
+            var secrets = Encoding.UTF8.GetString(Convert.FromBase64String(userInfo)).Split(':', 2);
             var (method, password) = (secrets[0], secrets[1]);
 
             return

@@ -27,7 +27,7 @@ public class VLessOutboundFormat(Uri uri) : IProtocolFormat
     public StreamConfigSetting ResolveStreamSetting()
     {
         var queryParameters = HttpUtility.ParseQueryString(_uri.Query);
-        var isRealityEnabled = queryParameters["security"]!.ToLower() == "reality";
+        var isRealityEnabled = queryParameters["security"]?.ToLower() == "reality";
         var shortIds = string.IsNullOrWhiteSpace(queryParameters["shortId"])
             ? Array.Empty<string>()
             : queryParameters["shortId"]!.Split(',', StringSplitOptions.RemoveEmptyEntries |
@@ -88,7 +88,7 @@ public class VLessOutboundFormat(Uri uri) : IProtocolFormat
         string tag = $"proxy{port}";
 
         var queryParameters = HttpUtility.ParseQueryString(_uri.Query);
-        var isRealityEnabled = queryParameters["security"]!.ToLower() == "reality";
+        var isRealityEnabled = queryParameters["security"]?.ToLower() == "reality";
         var shortIds = string.IsNullOrWhiteSpace(queryParameters["shortId"])
             ? Array.Empty<string>()
             : queryParameters["shortId"]!.Split(',', StringSplitOptions.RemoveEmptyEntries |
