@@ -6,7 +6,6 @@ using IxmeZa.Core.Enums;
 using IxmeZa.Core.Exceptions;
 using IxmeZa.Core.Helpers;
 using IxmeZa.Core.Models.Data;
-using IxmeZa.Core.Options;
 using IxmeZa.Core.Proxies;
 using IxmeZa.Core.Services;
 using IxmeZa.Core.Toolbox.Connection;
@@ -71,9 +70,8 @@ public class ServerTests
     public async Task A_server_list_that_the_server_refuses_is_a_failure()
     {
         var core = new TestCore();
-        var appSettings = new AppSettings { AppId = TestCore.AppId, SourceId = 1, RsaPublicKey = TestCore.PublicKey };
 
-        var result = await new ServerService(core.StateManager, appSettings).GetSubscribedServersAsync(null, "no-such-session", "All", 10);
+        var result = await new ServerService(core.StateManager, core.AppSettings).GetSubscribedServersAsync(null, "no-such-session", "All", 10);
 
         Assert.False(result.Success);
     }

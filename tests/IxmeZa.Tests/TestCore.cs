@@ -20,7 +20,7 @@ internal sealed class TestCore
     public TestCore()
     {
         var dataContext = new DataContext();
-        var appSettings = new AppSettings { AppId = AppId, SourceId = 1, RsaPublicKey = PublicKey };
+        var appSettings = AppSettings = new AppSettings { AppId = AppId, SourceId = 1, RsaPublicKey = PublicKey };
         StateManager = new StateManager(dataContext);
         AppManager = new AppManager(dataContext, StateManager, new ToolService(StateManager, appSettings));
         ProcessManager = new ProcessManager();
@@ -33,6 +33,7 @@ internal sealed class TestCore
         Task.Run(() => ApiStandIn.PointAtAsync(StateManager)).GetAwaiter().GetResult();
     }
 
+    public AppSettings AppSettings { get; }
     public StateManager StateManager { get; }
     public AppManager AppManager { get; }
     public ProcessManager ProcessManager { get; }
