@@ -45,7 +45,7 @@ namespace IxmeZa.Core.Managers
             }
             if (string.IsNullOrEmpty(result.Data.AuthData) || string.IsNullOrEmpty(result.Data.ExternalId) || string.IsNullOrEmpty(result.Data.ExternalToken))
             {
-                return BaseResult<bool>.CreateFailureResult("MessageGenericError_Text");
+                return BaseResult<bool>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
             var user = new User
             {
@@ -86,7 +86,7 @@ namespace IxmeZa.Core.Managers
         {
             if (!_stateManager.UserState.IsAuthenticated)
             {
-                return BaseResult<bool>.CreateFailureResult("MessageUserIsNotAuthenticated_Text");
+                return BaseResult<bool>.CreateFailureResult(MessageConstants.Auth.UserIsNotAuthenticated);
             }
             BaseResult<bool> result = null;
 
@@ -110,14 +110,14 @@ namespace IxmeZa.Core.Managers
             UpdateUser(null, appId);
             _stateManager.Reset();
 
-            return result ?? BaseResult<bool>.CreateSuccessResult(true, "MessageUserIsLoggedOutSuccess_Text");
+            return result ?? BaseResult<bool>.CreateSuccessResult(true, MessageConstants.Auth.UserIsLoggedOutSuccess);
         }
 
         public async Task<BaseResult<bool>> CheckSessionAsync(string appId)
         {
             if (!_stateManager.UserState.IsAuthenticated)
             {
-                return BaseResult<bool>.CreateFailureResult("MessageUserIsNotAuthenticated_Text");
+                return BaseResult<bool>.CreateFailureResult(MessageConstants.Auth.UserIsNotAuthenticated);
             }
             var culture = _stateManager.SettingState.Language switch
             {
@@ -147,7 +147,7 @@ namespace IxmeZa.Core.Managers
             }
             if (string.IsNullOrEmpty(result.Data.AuthData) || string.IsNullOrEmpty(result.Data.ExternalId) || string.IsNullOrEmpty(result.Data.ExternalToken))
             {
-                return BaseResult<bool>.CreateFailureResult("MessageGenericError_Text");
+                return BaseResult<bool>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
 
             var user = new User

@@ -1,3 +1,4 @@
+using IxmeZa.Core.Constants;
 using IxmeZa.Core.Enums;
 using IxmeZa.Core.Helpers;
 using IxmeZa.Core.Managers;
@@ -60,11 +61,11 @@ namespace IxmeZa.Core.Services
             }
             catch (HttpRequestException ex) when (ex.InnerException is SocketException)
             {
-                return BaseResult<AuthInfo>.CreateFailureResult("MessageNetworkFailure_Text");
+                return BaseResult<AuthInfo>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
             catch (Exception)
             {
-                return BaseResult<AuthInfo>.CreateFailureResult("MessageGenericError_Text");
+                return BaseResult<AuthInfo>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
         }
 
@@ -108,7 +109,7 @@ namespace IxmeZa.Core.Services
                     if (statusProperty.GetString() == "fail")
                     {
                         var data = JsonSerializer.Deserialize<CommonResponse<object>>(jsonDoc.RootElement.GetRawText());
-                        string errorMessage = "MessageGenericError_Text";
+                        string errorMessage = MessageConstants.General.GenericErrorMessage;
                         if (jsonDoc.RootElement.TryGetProperty("data", out var dataProperty) &&
                             dataProperty.TryGetProperty("password", out var passwordProperty) &&
                             passwordProperty.ValueKind == JsonValueKind.Array &&
@@ -149,11 +150,11 @@ namespace IxmeZa.Core.Services
             }
             catch (HttpRequestException ex) when (ex.InnerException is SocketException)
             {
-                return BaseResult<AuthInfo>.CreateFailureResult("MessageNetworkFailure_Text");
+                return BaseResult<AuthInfo>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
             catch (Exception e)
             {
-                return BaseResult<AuthInfo>.CreateFailureResult("MessageGenericError_Text");
+                return BaseResult<AuthInfo>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
         }
 
@@ -185,11 +186,11 @@ namespace IxmeZa.Core.Services
             }
             catch (HttpRequestException ex) when (ex.InnerException is SocketException)
             {
-                return BaseResult<bool>.CreateFailureResult("MessageNetworkFailure_Text");
+                return BaseResult<bool>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
             catch (Exception e)
             {
-                return BaseResult<bool>.CreateFailureResult("MessageGenericError_Text");
+                return BaseResult<bool>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
         }
 
@@ -225,7 +226,7 @@ namespace IxmeZa.Core.Services
                     if (statusProperty.GetString() == "fail")
                     {
                         var data = JsonSerializer.Deserialize<CommonResponse<object>>(jsonDoc.RootElement.GetRawText());
-                        string errorMessage = "MessageGenericError_Text";
+                        string errorMessage = MessageConstants.General.GenericErrorMessage;
                         if (jsonDoc.RootElement.TryGetProperty("data", out var dataProperty) &&
                             dataProperty.TryGetProperty("email", out var emailProperty) &&
                             emailProperty.ValueKind == JsonValueKind.Array &&
@@ -265,11 +266,11 @@ namespace IxmeZa.Core.Services
             }
             catch (HttpRequestException ex) when (ex.InnerException is SocketException)
             {
-                return BaseResult<bool?>.CreateFailureResult("MessageNetworkFailure_Text");
+                return BaseResult<bool?>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
             catch (Exception e)
             {
-                return BaseResult<bool?>.CreateFailureResult("MessageGenericError_Text");
+                return BaseResult<bool?>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
         }
 

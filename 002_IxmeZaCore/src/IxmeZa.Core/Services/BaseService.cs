@@ -97,12 +97,12 @@ namespace IxmeZa.Core.Services
 
                 if (_stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production)
                 {
-                    requestMessage.Headers.Host = "api-v2.service.example";
-                    requestMessage.Headers.UserAgent.Add(new ProductInfoHeaderValue("ZALVAVIALite", _stateManager.AppState.Version));
+                    requestMessage.Headers.Host = CoreConstants.Urls.Host;
+                    requestMessage.Headers.UserAgent.Add(new ProductInfoHeaderValue(CoreConstants.Urls.UserAgent, _stateManager.AppState.Version));
                 }
                 else
                 {
-                    requestMessage.Headers.UserAgent.Add(new ProductInfoHeaderValue("ZALVAVIALite", _stateManager.AppState.Version));
+                    requestMessage.Headers.UserAgent.Add(new ProductInfoHeaderValue(CoreConstants.Urls.UserAgent, _stateManager.AppState.Version));
                 }
 
                 if (language != null && requestMessage.Content != null)
@@ -196,8 +196,8 @@ namespace IxmeZa.Core.Services
                         var testMessage = new HttpRequestMessage(HttpMethod.Get, url + endpoint);
                         if (_stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production)
                         {
-                            testMessage.Headers.Host = "api-v2.service.example";
-                            testMessage.Headers.UserAgent.Add(new ProductInfoHeaderValue("ZALVAVIALite", _stateManager.AppState.Version));
+                            testMessage.Headers.Host = CoreConstants.Urls.Host;
+                            testMessage.Headers.UserAgent.Add(new ProductInfoHeaderValue(CoreConstants.Urls.UserAgent, _stateManager.AppState.Version));
                         }
 
                         using var cts = new CancellationTokenSource(5000);
@@ -261,8 +261,8 @@ namespace IxmeZa.Core.Services
                             var testMessage = new HttpRequestMessage(HttpMethod.Get, url + endpoint);
                             if (_stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production)
                             {
-                                testMessage.Headers.Host = "api-v2.service.example";
-                                testMessage.Headers.UserAgent.Add(new ProductInfoHeaderValue("ZALVAVIALite", _stateManager.AppState.Version));
+                                testMessage.Headers.Host = CoreConstants.Urls.Host;
+                                testMessage.Headers.UserAgent.Add(new ProductInfoHeaderValue(CoreConstants.Urls.UserAgent, _stateManager.AppState.Version));
                             }
 
                             sw.Start();

@@ -47,11 +47,11 @@ namespace IxmeZa.Core.Services
             }
             catch (HttpRequestException httpEx) when (httpEx.InnerException is SocketException)
             {
-                return BaseResult<string>.CreateFailureResult("MessageNetworkFailure_Text");
+                return BaseResult<string>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
             catch (Exception ex)
             {
-                return BaseResult<string>.CreateFailureResult("MessageGenericError_Text");
+                return BaseResult<string>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
         }
     }

@@ -50,11 +50,11 @@ namespace IxmeZa.Core.Services
             }
             catch (HttpRequestException httpEx) when (httpEx.InnerException is SocketException)
             {
-                return BaseResult<UpdateVersionInfo>.CreateFailureResult("MessageNetworkFailure_Text");
+                return BaseResult<UpdateVersionInfo>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
             catch (Exception ex)
             {
-                return BaseResult<UpdateVersionInfo>.CreateFailureResult("MessageGenericError_Text");
+                return BaseResult<UpdateVersionInfo>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
         }
     }

@@ -1,3 +1,4 @@
+using IxmeZa.Core.Constants;
 using IxmeZa.Core.Helpers;
 using IxmeZa.Core.Managers;
 using IxmeZa.Core.Models.Response;
@@ -47,11 +48,11 @@ namespace IxmeZa.Core.Services
             }
             catch (HttpRequestException httpEx) when (httpEx.InnerException is SocketException)
             {
-                return BaseResult<T>.CreateFailureResult("MessageNetworkFailure_Text");
+                return BaseResult<T>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
             catch (Exception)
             {
-                return BaseResult<T>.CreateFailureResult("MessageGenericError_Text");
+                return BaseResult<T>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
         }
     }

@@ -9,6 +9,7 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using IxmeZa.Core.Constants;
 using IxmeZa.Core.Helpers;
 using IxmeZa.Core.Models.Data;
 using IxmeZa.Core.Models.Toolbox.Latency;
@@ -32,7 +33,7 @@ namespace IxmeZa.Core.Toolbox.Connection
             {
                 var handler = new SocketsHttpHandler()
                 {
-                    Proxy = new WebProxy("127.0.0.1", fromServer.Routing.AssignedOutboundPort),
+                    Proxy = new WebProxy(CoreConstants.Urls.Loopback, fromServer.Routing.AssignedOutboundPort),
                     UseProxy = true,
                 };
 

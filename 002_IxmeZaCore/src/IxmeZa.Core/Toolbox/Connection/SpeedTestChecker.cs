@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
+using IxmeZa.Core.Constants;
 using static System.Math;
 
 namespace IxmeZa.Core.Toolbox.Connection
@@ -42,7 +43,7 @@ namespace IxmeZa.Core.Toolbox.Connection
         }
         public async Task<decimal> CheckSpeedAsync()
         {
-            var uri = new Uri("https://speed.cloudflare.com/__down?bytes=102400000");
+            var uri = new Uri(CoreConstants.Urls.CloudflareSpeedTest);
             return await CheckSpeedAsync(uri);
         }
     }

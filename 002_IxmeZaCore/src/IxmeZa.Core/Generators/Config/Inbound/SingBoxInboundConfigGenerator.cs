@@ -25,7 +25,7 @@ public class SingBoxInboundConfigGenerator(List<InboundProtocolEnum> inboundProt
             {
                 Protocol = "tun",
                 Tag = "tun-in",
-                Address = "172.18.0.1/30",
+                Address = CoreConstants.ExternalApp.TunIpAddress,
                 AutoRoute = true,
                 InterfaceName = CoreConstants.ExternalApp.TunInterFaceName,
                 Mtu = 1500,

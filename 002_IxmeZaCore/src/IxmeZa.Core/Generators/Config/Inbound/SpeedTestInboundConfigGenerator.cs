@@ -1,3 +1,4 @@
+using IxmeZa.Core.Constants;
 using IxmeZa.Core.Enums;
 using IxmeZa.Core.Generators.Config.Inbound.Protocol.Factory;
 using IxmeZa.Core.Generators.Config.Inbound.Protocol.Resolver;
@@ -57,7 +58,7 @@ namespace IxmeZa.Core.Generators.Config.Inbound
                         RouteOnly = false
                     }
                 }).ToList();
-            var httpPort = 11830;
+            var httpPort = CoreConstants.Ports.SpeedTestStartingPort;
             foreach (var server in _outboundServers)
             {
                 var protocolFormat = protocolFactory.CreateProtocolFormat(InboundProtocolEnum.Http);

@@ -1,3 +1,4 @@
+using IxmeZa.Core.Constants;
 using IxmeZa.Core.Enums;
 using IxmeZa.Core.Generators.Config.Abstractions;
 using IxmeZa.Core.Generators.Config.Outbound.Protocol.Factory;
@@ -16,7 +17,7 @@ namespace IxmeZa.Core.Generators.Config.Outbound
             [
                 new OutboundConfig()
                 {
-                    Tag = "proxy",
+                    Tag = CoreConstants.Tags.Outbound.Proxy,
                     Protocol = protocolFormat.ResolveProtocol().ToString().ToLower(), 
                     Settings = protocolFormat.ResolveOutboundConfigSetting(),
                     StreamSettings = protocolFormat.ResolveStreamSetting(),
@@ -24,13 +25,13 @@ namespace IxmeZa.Core.Generators.Config.Outbound
                 },
                 new OutboundConfig()
                 {
-                    Tag = "direct",
+                    Tag = CoreConstants.Tags.Outbound.Direct,
                     Protocol = OutboundProtocolEnum.Freedom.ToString().ToLower(),
                     Settings = new FreedomOutboundConfigSetting()
                 },
                 new OutboundConfig()
                 {
-                    Tag = "block",
+                    Tag = CoreConstants.Tags.Outbound.Block,
                     Protocol = OutboundProtocolEnum.Blackhole.ToString().ToLower(),
                     Settings = new BlackholeOutboundConfigSetting()
                     {

@@ -1,3 +1,4 @@
+using IxmeZa.Core.Constants;
 using IxmeZa.Core.Enums;
 using IxmeZa.Core.Generators.Config.Abstractions;
 using IxmeZa.Core.Generators.Config.Outbound.Protocol.Factory;
@@ -17,13 +18,13 @@ namespace IxmeZa.Core.Generators.Config.Outbound
             {
                 new()
                 {
-                    Tag = "direct",
+                    Tag = CoreConstants.Tags.Outbound.Direct,
                     Protocol = OutboundProtocolEnum.Freedom.ToString().ToLower(),
                     Settings = new FreedomOutboundConfigSetting()
                 },
                 new()
                 {
-                    Tag = "block",
+                    Tag = CoreConstants.Tags.Outbound.Block,
                     Protocol = OutboundProtocolEnum.Blackhole.ToString().ToLower(),
                     Settings = new BlackholeOutboundConfigSetting()
                     {
@@ -35,7 +36,7 @@ namespace IxmeZa.Core.Generators.Config.Outbound
                 }
             };
 
-            int routingPort = 11830;
+            int routingPort = CoreConstants.Ports.SpeedTestStartingPort;
             foreach (var outboundServer in _outboundServers)
             {
                 var protocolFormat = factory.CreateProtocolFormatter(outboundServer.Uri);

@@ -1,3 +1,4 @@
+using IxmeZa.Core.Constants;
 using IxmeZa.Core.Generators.Config.Abstractions;
 using IxmeZa.Core.Models.Config.Routing;
 
@@ -13,32 +14,32 @@ namespace IxmeZa.Core.Generators.Config.Routing
                 [
                     new() {
                         Network = "tcp,udp",
-                        OutboundTag = "direct",
+                        OutboundTag = CoreConstants.Tags.Outbound.Direct,
                         Ips = ["geoip:cn"],
                     },
 
                     new() {
                         Network = "tcp,udp",
-                        OutboundTag = "direct",
+                        OutboundTag = CoreConstants.Tags.Outbound.Direct,
                         Ips = ["geoip:private"],
                     },
 
                     new() {
                         Network = "tcp,udp",
-                        OutboundTag = "direct",
+                        OutboundTag = CoreConstants.Tags.Outbound.Direct,
                         Domains = ["geosite:cn"],
                     },
 
                     new() {
                         Network = "tcp,udp",
-                        OutboundTag = "direct",
+                        OutboundTag = CoreConstants.Tags.Outbound.Direct,
                         Domains = ["geosite:private"],
                     },
 
                     new() {
                         Type = "field",
                         Network = "tcp,udp",
-                        OutboundTag = "block",
+                        OutboundTag = CoreConstants.Tags.Outbound.Block,
                         Domains = ["geosite:category-ads-all"],
                     }
                 ],

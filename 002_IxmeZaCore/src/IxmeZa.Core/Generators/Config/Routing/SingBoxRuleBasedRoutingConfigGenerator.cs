@@ -24,7 +24,7 @@ namespace IxmeZa.Core.Generators.Config.Routing
                 .OrderBy(ip => ip)
                 .ToList();
 
-            var routingPort = 11830;
+            var routingPort = CoreConstants.Ports.SpeedTestStartingPort;
             var tag = $"proxy{routingPort}";
             var singBoxRoutingConfig = new SingBoxRoutingConfig
             {
@@ -103,7 +103,7 @@ namespace IxmeZa.Core.Generators.Config.Routing
 
                     new()
                     {
-                        OutBound = "block",
+                        OutBound = CoreConstants.Tags.Outbound.Block,
                         Rule_set = ["geosite-category-ads-all"],
                     },
 
@@ -115,37 +115,37 @@ namespace IxmeZa.Core.Generators.Config.Routing
 
                     new() 
                     {
-                        OutBound = "direct",
+                        OutBound = CoreConstants.Tags.Outbound.Direct,
                         Rule_set = ["geoip-private"],
                     },
 
                     new ()
                     {
-                        OutBound = "direct",
+                        OutBound = CoreConstants.Tags.Outbound.Direct,
                         Rule_set = ["geosite-private"],
                     },
 
                     new()
                     {
-                        OutBound = "direct",
+                        OutBound = CoreConstants.Tags.Outbound.Direct,
                         Rule_set = ["geosite-cn"],
                     },
 
                     new()
                     {
-                        OutBound = "direct",
+                        OutBound = CoreConstants.Tags.Outbound.Direct,
                         Rule_set = ["geoip-cn"],
                     },
 
                     new() 
                     {
-                        OutBound = "direct",
+                        OutBound = CoreConstants.Tags.Outbound.Direct,
                         Process_Name = ["xray", CoreConstants.ExternalApp.ProxyConnectorExe]
                     },
 
                     new()
                     {
-                        OutBound = "direct",
+                        OutBound = CoreConstants.Tags.Outbound.Direct,
                         Ip_cidr = ips
                     }
              ];

@@ -1,5 +1,6 @@
 using System.Text;
 using System.Web;
+using IxmeZa.Core.Constants;
 using IxmeZa.Core.Enums;
 using IxmeZa.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
 using IxmeZa.Core.Models.Config.Outbound;
@@ -83,7 +84,7 @@ namespace IxmeZa.Core.Generators.Config.Outbound.Protocol.Resolver
                 new()
                 {
                     Type =  ResolveProtocol().ToString().ToLower(),
-                    Tag = "proxy",
+                    Tag = CoreConstants.Tags.Outbound.Proxy,
                     Method = method,
                     Password = password,
                     Server = _uri.IdnHost,

@@ -73,7 +73,7 @@ public class TrojanOutboundFormat : BaseProtocolFormat, IProtocolFormat
 
     public new List<SingBoxOutboundConfig> ResolveSingBoxOutBoundConfig()
     {
-        const int port = 11830;
+        const int port = CoreConstants.Ports.SpeedTestStartingPort;
         string tag = $"proxy{port}";
 
         var queryParameters = HttpUtility.ParseQueryString(_uri.Query);

@@ -84,7 +84,7 @@ public class VLessOutboundFormat(Uri uri) : IProtocolFormat
 
     public List<SingBoxOutboundConfig> ResolveSingBoxOutBoundConfig()
     {
-        const int port = 11830;
+        const int port = CoreConstants.Ports.SpeedTestStartingPort;
         string tag = $"proxy{port}";
 
         var queryParameters = HttpUtility.ParseQueryString(_uri.Query);

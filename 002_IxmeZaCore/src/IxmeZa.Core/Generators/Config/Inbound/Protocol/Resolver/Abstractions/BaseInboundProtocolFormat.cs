@@ -22,7 +22,7 @@ namespace IxmeZa.Core.Generators.Config.Inbound.Protocol.Resolver.Abstractions
         }
 
         /// <inheritdoc />
-        public virtual string ResolveListeningIp() => "127.0.0.1";
+        public virtual string ResolveListeningIp() => CoreConstants.Urls.Loopback;
 
         /// <inheritdoc />
         public string ResolveTag(string customTag = null) => customTag ?? ResolveProtocol().ToString().ToLower();
