@@ -13,7 +13,7 @@ namespace IxmeZa.Core.Extensions
         public static string GetTranslationKey(this System.Enum value)
         {
             var fi = value.GetType().GetMember(value.ToString()).FirstOrDefault();
-            var attribute = fi?.GetCustomAttribute(typeof(TranslationKeyAttribute), false) as TranslationKeyAttribute;
+            var attribute = fi?.GetCustomAttribute<TranslationKeyAttribute>(false);
             return attribute?.Key;
         }
     }

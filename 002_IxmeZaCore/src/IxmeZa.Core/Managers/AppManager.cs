@@ -94,7 +94,7 @@ namespace IxmeZa.Core.Managers
             if (!latestVersionResult.Success || latestVersionResult.Data is null)
             {
                 _stateManager.AppState.IsLatestVersion = true;
-                return new AppVersionInfo(_stateManager.AppState.Version, _stateManager.AppState.Version, (string)null);
+                return new AppVersionInfo(_stateManager.AppState.Version, _stateManager.AppState.Version, null);
             }
 
             var newVersionInfo = new AppVersionInfo(_stateManager.AppState.Version, latestVersionResult.Data);

@@ -38,7 +38,7 @@ namespace IxmeZa.Core.Managers
                 _ => "zh-CN"
             };
             const int maxTryCount = 10;
-            var result = await _authService.LoginAsync(email, password, _stateManager.AppState.Version, appId, _stateManager.AppState.DeviceId.ToString(), sourceId, culture, maxTryCount);
+            var result = await _authService.LoginAsync(email, password, _stateManager.AppState.Version, appId, _stateManager.AppState.DeviceId, sourceId, culture, maxTryCount);
             if (!result.Success || result.Data is null)
             {
                 return BaseResult<bool>.CreateFailureResult(result.Message);
@@ -62,8 +62,7 @@ namespace IxmeZa.Core.Managers
 
             if (result.Data.Profile is not null)
             {
-                var c = _userManager.ProcessSubscriptionData(result.Data.Profile);
-                _stateManager.UserState.RemainingVipDuration = c;
+                _stateManager.UserState.RemainingVipDuration = _userManager.ProcessSubscriptionData(result.Data.Profile);
             }
 
             if (result.Data.Subscribe is not null)
@@ -140,7 +139,7 @@ namespace IxmeZa.Core.Managers
             };
             const int maxTryCount = 10;
 
-            var result = await _authService.RegisterAsync(password, refercode, appId, _stateManager.AppState.DeviceId.ToString(), culture, maxTryCount);
+            var result = await _authService.RegisterAsync(password, refercode, appId, _stateManager.AppState.DeviceId, culture, maxTryCount);
             if (!result.Success || result.Data is null)
             {
                 return BaseResult<bool>.CreateFailureResult(result.Message);
@@ -166,8 +165,7 @@ namespace IxmeZa.Core.Managers
 
             if (result.Data.Profile is not null)
             {
-                var c = _userManager.ProcessSubscriptionData(result.Data.Profile);
-                _stateManager.UserState.RemainingVipDuration = c;
+                _stateManager.UserState.RemainingVipDuration = _userManager.ProcessSubscriptionData(result.Data.Profile);
             }
 
             if (result.Data.Subscribe is not null)

@@ -195,8 +195,7 @@ namespace IxmeZa.Core.Managers
                 var toServer = new Server { Name = "delay-test", Uri = new Uri(CoreConstants.Urls.DelayTest) };
                 using var cancellationToken = new CancellationTokenSource(TimeSpan.FromSeconds(10));
                 var latencies = await Task.WhenAll(node.Servers.Select(server => _latencyChecker.CheckRealDelayAsync(server, toServer, cancellationToken)));
-                var best = latencies.Where(l => l.Latency > 0).Select(l => l.Latency).DefaultIfEmpty(-1).Min();
-                node.Delay = best;
+                node.Delay = latencies.Where(l => l.Latency > 0).Select(l => l.Latency).DefaultIfEmpty(-1).Min();
             }
             finally
             {

@@ -283,7 +283,7 @@ namespace IxmeZa.Core.Services
                 {
                     { "token", externalToken }, { "version", _stateManager.AppState.Version },
                     { "sourceId", _appSettings.SourceId.ToString() }, { "appId", _appSettings.AppId },
-                    { "deviceId", _stateManager.AppState.DeviceId.ToString() }, { "os", OperatingSystem.IsWindows() ? "Windows" : "macOS" },
+                    { "deviceId", _stateManager.AppState.DeviceId }, { "os", OperatingSystem.IsWindows() ? "Windows" : "macOS" },
                     { "osVersion", $"v:{Environment.OSVersion.Version.Major} ({Environment.OSVersion.Version.Build})" }, { "externalId", _stateManager.UserState.User.ExternalId }
                 };
 

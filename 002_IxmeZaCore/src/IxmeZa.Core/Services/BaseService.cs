@@ -63,7 +63,7 @@ namespace IxmeZa.Core.Services
 
                     if (!data.ContainsKey("deviceId"))
                     {
-                        data["deviceId"] = _stateManager.AppState.DeviceId.ToString();
+                        data["deviceId"] = _stateManager.AppState.DeviceId;
                     }
 
                     if (!data.ContainsKey("os"))
@@ -123,7 +123,7 @@ namespace IxmeZa.Core.Services
                     using var cts = new CancellationTokenSource(cancellationTokenSec > 0 ? TimeSpan.FromSeconds(cancellationTokenSec) : Timeout.InfiniteTimeSpan);
                     var cancellationToken = cts.Token;
 
-                    HttpResponseMessage response = new();
+                    HttpResponseMessage response;
                     if (endpoint == "/profile-2")
                     {
                         var sw = Stopwatch.StartNew();
@@ -240,7 +240,7 @@ namespace IxmeZa.Core.Services
                     }
                     catch (OperationCanceledException ex)
                     {
-                        LogHelper.Error(ex.Message.ToString(), "GetFasterUrlAsync");
+                        LogHelper.Error(ex.Message, "GetFasterUrlAsync");
                     }
                     catch (ServiceException)
                     {
@@ -331,7 +331,7 @@ namespace IxmeZa.Core.Services
             }
             catch (Exception ex)
             {
-                LogHelper.Error($"{ex.ToString()}", nameof(GetFasterUrlAsync));
+                LogHelper.Error(ex.ToString(), nameof(GetFasterUrlAsync));
             }
 
             return BaseUrls.First();

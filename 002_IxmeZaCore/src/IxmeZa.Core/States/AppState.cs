@@ -88,11 +88,7 @@ public sealed partial class AppState:INotifyPropertyChanged, IAppState
     {
         try
         {
-            var output = Task.Run(async () =>
-            {
-                var cliOutput = await ProcessManager.GetCliWrapOutput("ioreg", ["-rd1", "-c", "IOPlatformExpertDevice"]);
-                return cliOutput;
-            }).GetAwaiter().GetResult();
+            var output = Task.Run(() => ProcessManager.GetCliWrapOutput("ioreg", ["-rd1", "-c", "IOPlatformExpertDevice"])).GetAwaiter().GetResult();
 
             if (string.IsNullOrEmpty(output))
             {

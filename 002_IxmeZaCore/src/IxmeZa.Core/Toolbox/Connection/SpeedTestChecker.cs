@@ -38,8 +38,7 @@ namespace IxmeZa.Core.Toolbox.Connection
             sw.Stop();
             Serilog.Log.Debug("Speedtest ended");
             var elapsedTime = (decimal)sw.ElapsedMilliseconds / 1000;
-            var mbps = Round(((decimal)receivedBytes / 1024) / 1000 / elapsedTime * 8.00M, 2);
-            return mbps;
+            return Round(((decimal)receivedBytes / 1024) / 1000 / elapsedTime * 8.00M, 2);
         }
         public async Task<decimal> CheckSpeedAsync()
         {
