@@ -12,8 +12,8 @@ namespace IxmeZa.Core.Extensions
         /// <returns>Matched attribute or null</returns>
         public static string GetTranslationKey(this System.Enum value)
         {
-            var fi = value.GetType().GetMember(value.ToString()).FirstOrDefault();
-            var attribute = fi?.GetCustomAttribute<TranslationKeyAttribute>(false);
+            var member = value.GetType().GetMember(value.ToString()).FirstOrDefault();
+            var attribute = member?.GetCustomAttribute<TranslationKeyAttribute>(false);
             return attribute?.Key;
         }
     }

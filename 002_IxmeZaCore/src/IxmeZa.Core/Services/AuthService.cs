@@ -152,7 +152,7 @@ namespace IxmeZa.Core.Services
             {
                 return BaseResult<AuthInfo>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return BaseResult<AuthInfo>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
@@ -188,7 +188,7 @@ namespace IxmeZa.Core.Services
             {
                 return BaseResult<bool>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return BaseResult<bool>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
@@ -268,7 +268,7 @@ namespace IxmeZa.Core.Services
             {
                 return BaseResult<bool?>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return BaseResult<bool?>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }
@@ -308,7 +308,7 @@ namespace IxmeZa.Core.Services
                 LogHelper.Debug(desResponse.Status, nameof(CheckSessionAsync));
                 return new BaseResult<bool>(desResponse);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return BaseResult<bool>.CreateSuccessResult(true, null);
             }

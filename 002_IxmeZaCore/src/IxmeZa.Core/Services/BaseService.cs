@@ -176,10 +176,10 @@ namespace IxmeZa.Core.Services
             {
                 var urls = BaseUrls;
 
-                var response = _stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production ? _stateManager.SettingState.ProductionBaseurls : _stateManager.SettingState.StagingBaseurls;
-                if (!string.IsNullOrEmpty(response) && !fallback)
+                var storedUrls = _stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production ? _stateManager.SettingState.ProductionBaseurls : _stateManager.SettingState.StagingBaseurls;
+                if (!string.IsNullOrEmpty(storedUrls) && !fallback)
                 {
-                    urls = JsonSerializer.Deserialize<List<string>>(response) ?? urls;
+                    urls = JsonSerializer.Deserialize<List<string>>(storedUrls) ?? urls;
                 }
 
                 var endpoint = "/health";
@@ -202,17 +202,17 @@ namespace IxmeZa.Core.Services
 
                         using var cts = new CancellationTokenSource(5000);
                         using var primaryClient = new HttpClient(handler, false);
-                        using var response1 = await primaryClient.SendAsync(testMessage, cts.Token);
-                        if (!response1.IsSuccessStatusCode)
+                        using var response = await primaryClient.SendAsync(testMessage, cts.Token);
+                        if (!response.IsSuccessStatusCode)
                         {
-                            throw new OperationCanceledException($"Test Speed Received response:{response1.StatusCode}");
+                            throw new OperationCanceledException($"Test Speed Received response:{response.StatusCode}");
                         }
                         else
                         {
-                            var responseContent = await response1.Content.ReadAsStringAsync();
+                            var responseContent = await response.Content.ReadAsStringAsync();
                             if (string.IsNullOrWhiteSpace(responseContent))
                             {
-                                throw new OperationCanceledException($"Blank Response and Test Speed Received response:{response1.StatusCode}");
+                                throw new OperationCanceledException($"Blank Response and Test Speed Received response:{response.StatusCode}");
                             }
                             else
                             {
@@ -233,7 +233,7 @@ namespace IxmeZa.Core.Services
                                 }
                                 else
                                 {
-                                    throw new OperationCanceledException($"Response status not equal 'ok' and Test Speed Received response:{response1.StatusCode}");
+                                    throw new OperationCanceledException($"Response status not equal 'ok' and Test Speed Received response:{response.StatusCode}");
                                 }
                             }
                         }

@@ -49,7 +49,7 @@ namespace IxmeZa.Core.Services
             {
                 return BaseResult<string>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return BaseResult<string>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }

@@ -52,7 +52,7 @@ namespace IxmeZa.Core.Services
             {
                 return BaseResult<UpdateVersionInfo>.CreateFailureResult(MessageConstants.General.NetworkFailureMessage);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return BaseResult<UpdateVersionInfo>.CreateFailureResult(MessageConstants.General.GenericErrorMessage);
             }

@@ -15,7 +15,7 @@ namespace IxmeZa.Core.Generators.Config.Builder
     public class ConfigBuilder
     {
         private readonly XrayConfig _config = new();
-        private readonly SingboxConfig _Sconfig = new();
+        private readonly SingboxConfig _singBoxConfig = new();
 
         private ConfigBuilder()
         {
@@ -31,7 +31,7 @@ namespace IxmeZa.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxLog(ISingBoxLogConfigGenerator configGenerator)
         {
-            _Sconfig.Log = configGenerator.Generate();
+            _singBoxConfig.Log = configGenerator.Generate();
             return this;
         }
 
@@ -49,7 +49,7 @@ namespace IxmeZa.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxInbound(ISingBoxInboundConfigGenerator configGenerator)
         {
-            _Sconfig.Inbounds = configGenerator.Generate();
+            _singBoxConfig.Inbounds = configGenerator.Generate();
             return this;
         }
 
@@ -61,7 +61,7 @@ namespace IxmeZa.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxOutbound(ISingBoxOutboundConfigGenerator configGenerator)
         {
-            _Sconfig.Outbounds = configGenerator.Generate();
+            _singBoxConfig.Outbounds = configGenerator.Generate();
             return this;
         }
 
@@ -73,7 +73,7 @@ namespace IxmeZa.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxDns(ISingBoxDnsConfigGenerator configGenerator)
         {
-            _Sconfig.Dns = configGenerator.Generate();
+            _singBoxConfig.Dns = configGenerator.Generate();
             return this;
         }
 
@@ -85,7 +85,7 @@ namespace IxmeZa.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxRouting(ISingBoxRoutingConfigGenerator configGenerator)
         {
-            _Sconfig.Route = configGenerator.Generate();
+            _singBoxConfig.Route = configGenerator.Generate();
             return this;
         }
 
@@ -101,6 +101,6 @@ namespace IxmeZa.Core.Generators.Config.Builder
         /// <returns>Config as JSON</returns>
         public string BuildJson() => _config.SerializeJson();
 
-        public string BuildSingBoxJson() => _Sconfig.SerializeJson();
+        public string BuildSingBoxJson() => _singBoxConfig.SerializeJson();
     }
 }

@@ -13,13 +13,13 @@ namespace IxmeZa.Core.Generators.Config.Inbound;
 
 public class SingBoxInboundConfigGenerator(List<InboundProtocolEnum> inboundProtocols) : ISingBoxInboundConfigGenerator
 {
-    private readonly List<InboundProtocolEnum> _singboxinboundProtocols =
+    private readonly List<InboundProtocolEnum> _inboundProtocols =
         inboundProtocols ?? throw new ArgumentNullException(nameof(inboundProtocols));
 
     public List<SingBoxInboundConfig> Generate()
     {
         var protocolFactory = new InboundProtocolConfigFactory();
-        var tun = new List<SingBoxInboundConfig>
+        var inbounds = new List<SingBoxInboundConfig>
         {
             new()
             {
@@ -35,7 +35,7 @@ public class SingBoxInboundConfigGenerator(List<InboundProtocolEnum> inboundProt
             }
         };
 
-        tun.AddRange(_singboxinboundProtocols.Select(protocol => protocolFactory.CreateProtocolFormat(protocol))
+        inbounds.AddRange(_inboundProtocols.Select(protocol => protocolFactory.CreateProtocolFormat(protocol))
             .Select(protocolFormat => new SingBoxInboundConfig()
             {
                 Protocol = protocolFormat.ResolveProtocolType(),
@@ -45,6 +45,6 @@ public class SingBoxInboundConfigGenerator(List<InboundProtocolEnum> inboundProt
                 Sniff = true
             }));
 
-        return tun;
+        return inbounds;
     }
 }

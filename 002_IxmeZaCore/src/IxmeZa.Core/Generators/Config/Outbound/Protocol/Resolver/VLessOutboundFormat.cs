@@ -28,10 +28,6 @@ public class VLessOutboundFormat(Uri uri) : IProtocolFormat
     {
         var queryParameters = HttpUtility.ParseQueryString(_uri.Query);
         var isRealityEnabled = queryParameters["security"]?.ToLower() == "reality";
-        var shortIds = string.IsNullOrWhiteSpace(queryParameters["shortId"])
-            ? Array.Empty<string>()
-            : queryParameters["shortId"]!.Split(',', StringSplitOptions.RemoveEmptyEntries |
-                                                     StringSplitOptions.TrimEntries);
 
         var streamConfigSetting = new StreamConfigSetting
         {
@@ -89,10 +85,6 @@ public class VLessOutboundFormat(Uri uri) : IProtocolFormat
 
         var queryParameters = HttpUtility.ParseQueryString(_uri.Query);
         var isRealityEnabled = queryParameters["security"]?.ToLower() == "reality";
-        var shortIds = string.IsNullOrWhiteSpace(queryParameters["shortId"])
-            ? Array.Empty<string>()
-            : queryParameters["shortId"]!.Split(',', StringSplitOptions.RemoveEmptyEntries |
-                                                     StringSplitOptions.TrimEntries);
 
         var proxy = new SingBoxOutboundConfig
         {
